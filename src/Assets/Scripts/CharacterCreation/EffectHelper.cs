@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class EffectHelper : MonoBehaviour
+{
+	public float duration;
+
+	public float buffer;
+}

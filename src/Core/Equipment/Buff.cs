@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+using System.Xml.Serialization;
+
+[XmlRoot("BuffData")]
+public class BuffData
+{
+    [XmlElement("Buff")]
+    public List<Buff> buffs;
+}

@@ -1,0 +1,5 @@
+using System.Xml.Serialization;
+
+public abstract class BaseArgument
+{
+}
