@@ -79,7 +79,7 @@ public class SettingsOverlay : GameScreen
                 windowList.items.Clear();
                 windowList.items.Add(LocalisationManager.Text("Menu_Settings_WindowMode"));
                 windowList.items.Add(LocalisationManager.Text("Menu_Settings_Fullscreen"));
-                if (settings.VideoSettings.WindowMode == State.On)
+                if (settings.VideoSettings.WindowMode == EState.On)
                 {
                     windowList.value = LocalisationManager.Text("Menu_Settings_WindowMode");
                 }
@@ -94,7 +94,7 @@ public class SettingsOverlay : GameScreen
                 vSyncList.items.Clear();
                 vSyncList.items.Add(LocalisationManager.Text("Menu_Settings_VSync_On"));
                 vSyncList.items.Add(LocalisationManager.Text("Menu_Settings_VSync_Off"));
-                vSyncList.value = ((settings.VideoSettings.VSync == State.On) ? LocalisationManager.Text("Menu_Settings_VSync_On") : LocalisationManager.Text("Menu_Settings_VSync_Off"));
+                vSyncList.value = ((settings.VideoSettings.VSync == EState.On) ? LocalisationManager.Text("Menu_Settings_VSync_On") : LocalisationManager.Text("Menu_Settings_VSync_Off"));
 
                 vSyncLabel.text = vSyncList.value;
 
@@ -106,16 +106,16 @@ public class SettingsOverlay : GameScreen
                 antiAliasingList.items.Add(LocalisationManager.Text("Menu_Settings_MSAA_8x"));
                 switch (settings.VideoSettings.AntiAliasing)
                 {
-                    case AntiAliasing.AA_0:
+                    case EAntiAliasing.AA_0:
                         antiAliasingList.value = LocalisationManager.Text("Menu_Settings_MSAA_0x");
                         break;
-                    case AntiAliasing.AA_2:
+                    case EAntiAliasing.AA_2:
                         antiAliasingList.value = LocalisationManager.Text("Menu_Settings_MSAA_2x");
                         break;
-                    case AntiAliasing.AA_4:
+                    case EAntiAliasing.AA_4:
                         antiAliasingList.value = LocalisationManager.Text("Menu_Settings_MSAA_4x");
                         break;
-                    case AntiAliasing.AA_8:
+                    case EAntiAliasing.AA_8:
                         antiAliasingList.value = LocalisationManager.Text("Menu_Settings_MSAA_8x");
                         break;
                     default:
@@ -139,7 +139,7 @@ public class SettingsOverlay : GameScreen
                 }
             }
 
-            rollToggle.value = (settings.fastRolls == State.On) ? true : false;
+            rollToggle.value = (settings.fastRolls == EState.On) ? true : false;
         }
     }
 
@@ -330,11 +330,11 @@ public class SettingsOverlay : GameScreen
         {
             if (windowList.value == LocalisationManager.Text("Menu_Settings_WindowMode"))
             {
-                settings.VideoSettings.WindowMode = State.On;
+                settings.VideoSettings.WindowMode = EState.On;
             }
             else
             {
-                settings.VideoSettings.WindowMode = State.Off;
+                settings.VideoSettings.WindowMode = EState.Off;
             }
         }
 
@@ -363,7 +363,7 @@ public class SettingsOverlay : GameScreen
         GameSettings settings = GameSettingsObject.Instance.GameSettings;
         if (settings != null)
         {
-            settings.fastRolls = (UIToggle.current.value) ? State.On : State.Off;
+            settings.fastRolls = (UIToggle.current.value) ? EState.On : EState.Off;
             GameSettingsObject.Save();
         }
     }
@@ -375,11 +375,11 @@ public class SettingsOverlay : GameScreen
         {
             if (vSyncList.value == LocalisationManager.Text("Menu_Settings_VSync_On"))
             {
-                settings.VideoSettings.VSync = State.On;
+                settings.VideoSettings.VSync = EState.On;
             }
             else
             {
-                settings.VideoSettings.VSync = State.Off;
+                settings.VideoSettings.VSync = EState.Off;
             }
         }
 
@@ -394,19 +394,19 @@ public class SettingsOverlay : GameScreen
         {
             if (antiAliasingList.value == LocalisationManager.Text("Menu_Settings_MSAA_0x"))
             {
-                settings.VideoSettings.AntiAliasing = AntiAliasing.AA_0;
+                settings.VideoSettings.AntiAliasing = EAntiAliasing.AA_0;
             }
             else if (antiAliasingList.value == LocalisationManager.Text("Menu_Settings_MSAA_2x"))
             {
-                settings.VideoSettings.AntiAliasing = AntiAliasing.AA_2;
+                settings.VideoSettings.AntiAliasing = EAntiAliasing.AA_2;
             }
             else if (antiAliasingList.value == LocalisationManager.Text("Menu_Settings_MSAA_4x"))
             {
-                settings.VideoSettings.AntiAliasing = AntiAliasing.AA_4;
+                settings.VideoSettings.AntiAliasing = EAntiAliasing.AA_4;
             }
             else if (antiAliasingList.value == LocalisationManager.Text("Menu_Settings_MSAA_8x"))
             {
-                settings.VideoSettings.AntiAliasing = AntiAliasing.AA_8;
+                settings.VideoSettings.AntiAliasing = EAntiAliasing.AA_8;
             }
         }
 

@@ -139,7 +139,7 @@ public class Game : SaveDataBase, ITutorial
 		gameDifficulty = difficulty;
 
 		player = new Player();
-		player.Initialise(gameDifficulty, newGame:true);
+		player.Initialise(gameDifficulty, showDiceRoll:true);
 
 		// Cache
 		globalUses = new Dictionary<string, int>();
@@ -597,7 +597,7 @@ public class Game : SaveDataBase, ITutorial
 				// Find specific card
 				card = allCards.Find(c => c.name.ToLower() == name.ToLower());
 			}
-			else if(category != ECardCategory.none)
+			else if(category != ECardCategory.all)
 			{
 				// Find all cards typeof
 				if(!string.IsNullOrEmpty(subType) && subType.ToLower() != "null")
@@ -1590,8 +1590,8 @@ public class Game : SaveDataBase, ITutorial
 			if(null != eq.equipmentData.eventUses.Find(ev => ev.state == EEquipmentState.passive &&
 				(ev.type == type || type == EEquipmentType.all || ev.type == EEquipmentType.all) &&
 				(ev.useage == useage || useage == EEquipmentUseage.all || ev.useage == EEquipmentUseage.all) &&
-				(ev.target == cardType || cardType == ECardCategory.none || ev.target == ECardCategory.none) &&
-				(cardTypes == null || cardTypes.Any(t => t.name.Equals(ev.enemyType)) || ev.enemyType == EEnemyType.all) &&
+				(ev.target == cardType || cardType == ECardCategory.all || ev.target == ECardCategory.all) &&
+				(cardTypes == null || cardTypes.Any(t => t.name.Equals(ev.enemyType)) || ev.enemyType == EEnemyType.All) &&
 				(string.IsNullOrEmpty(ev.subType) || ev.subType == cardSubType)
 			))
 			{
@@ -2073,7 +2073,7 @@ public class Game : SaveDataBase, ITutorial
 		return actions;
 	}
 
-	public void OnTutorialComplete(Tutorial.Module completedModule)
+	public void OnTutorialComplete(BravoVel.Tutorial.Module completedModule)
 	{
 		switch(completedModule.Name)
 		{
@@ -2090,7 +2090,7 @@ public class Game : SaveDataBase, ITutorial
 		}
 	}
 
-	public void OnTutorialSkip(Tutorial.Module currentModule)
+	public void OnTutorialSkip(BravoVel.Tutorial.Module currentModule)
 	{
 		// Do nothing
 	}
@@ -2156,7 +2156,7 @@ public class Game : SaveDataBase, ITutorial
 			{
 				return player.equipmentValue;
 			}
-			else if(modStat == EPlayerStat.HTH)
+			else if(modStat == EPlayerStat.HtH)
 			{
 				return player.hthValue;
 			}

@@ -198,6 +198,8 @@ public enum EEquipmentUseage
 	damageTaken,
 	ambush,
 	none,
+	attackMelee,
+	attackRanged,
 }
 
 public enum EGameAction

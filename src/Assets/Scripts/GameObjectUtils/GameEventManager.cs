@@ -12,11 +12,11 @@ public static class GameEventManager
 		EEquipmentUseage  useage,ECardCategory target, List<EnemyType> enemyTypes,string subType){
 
 		if(ev!=null ){
-			if(ev.state== EEquipmentState.none || state== EEquipmentState.none || ev.state == state){
-				if(ev.type==EEquipmentType.none || type==EEquipmentType.none || ev.type == type){
+			if(ev.state== EEquipmentState.all || state== EEquipmentState.all || ev.state == state){
+				if(ev.type==EEquipmentType.all || type==EEquipmentType.all || ev.type == type){
 					if(ev.useage==EEquipmentUseage.none || useage==EEquipmentUseage.none || ev.useage == useage){
-						if(ev.target==ECardCategory.none || target==ECardCategory.none || ev.target == target){
-							if(enemyTypes == null || (enemyTypes !=null && (enemyTypes.Any(t=>t.name.Equals(ev.enemyType)) || ev.enemyType == EnemyType.none))){
+						if(ev.target==ECardCategory.all || target==ECardCategory.all || ev.target == target){
+							if(enemyTypes == null || (enemyTypes !=null && (enemyTypes.Any(t=>t.name.Equals(ev.enemyType)) || ev.enemyType == EEnemyType.All))){
 								if(string.IsNullOrEmpty(ev.subType) || ev.subType == subType ){
 									Evaluate(ev);
 								}
@@ -83,7 +83,7 @@ public static class GameEventManager
 
 						}
 					}
-					else if(ea.logicalOp == EventAction.ELogicalOp.none){
+					else if(ea.logicalOp == EventAction.ELogicalOp.NONE){
 						ApplyOutcome(ea);
 					}
 				}
@@ -519,7 +519,7 @@ public static class GameEventManager
 			}
 			else if(Enum.IsDefined(typeof(ECardCategory),(string)targetParam) && CombatManager.combatList.Exists(e=>e.category.Equals((ECardCategory)Enum.Parse(typeof(ECardCategory),targetParam.ToString())))){
 				Debug.Log("Target: " + effect.target + " " + targetParam);
-				if(effect.useage == ETargetUseage.none){
+				if(effect.useage == ETargetUseage.all){
 					within = CombatManager.combatList.FindAll(e=>e.category.Equals((ECardCategory)Enum.Parse(typeof(ECardCategory),targetParam.ToString()))).ConvertAll(e=>(object)e);
 				}
 				else if (effect.useage == ETargetUseage.first){
@@ -533,7 +533,7 @@ public static class GameEventManager
 			}
 			else if(CombatManager.combatList.Exists(e=>e.name.ToLower().Equals(targetParam.ToString().ToLower()))){
 				Debug.Log("Target: " + effect.target + " " + targetParam);
-				if(effect.useage == ETargetUseage.none){
+				if(effect.useage == ETargetUseage.all){
 					within = CombatManager.combatList.FindAll(e=>e.name.ToLower().Equals(targetParam.ToString().ToLower())).ConvertAll(e=>(object)e);
 				}
 				else if (effect.useage == ETargetUseage.first){
@@ -547,7 +547,7 @@ public static class GameEventManager
 			}
 			else if(int.TryParse(targetParam.ToString(),out index) && index<CombatManager.combatList.Count){
 				Debug.Log("Target: " + effect.target + " " + targetParam);
-				if(effect.useage == ETargetUseage.none){
+				if(effect.useage == ETargetUseage.all){
 					within.Clear();
 					for(int index2 = index; index2<CombatManager.combatList.Count;index2++){
 						within.Add(CombatManager.combatList[index2]);
@@ -612,7 +612,7 @@ public static class GameEventManager
 				BufferManager.Add(new AchievementCached(effect.achievement));
 			}
 			else if(effect.actionMessage!=null){
-				string msg = effect.actionMessage.GetLocalisedText();
+				string msg = LocalisationManager.Text(effect.actionMessage.GetLocalisedText());
 				BufferManager.Add(new MessageCached(msg,effect.actionMessage.refresh,effect.delay));
 			}
 			else if(effect.eventBuff!=null){

@@ -34,7 +34,7 @@ public class MotionComicManager : MonoBehaviour
 		gameObject.SetActive(false);
 	}
 
-	public void PlayComic(int i, Action callback, bool showPopup)
+	public void PlayComic(int i, Action callback, bool showPopup = true)
 	{
 		if (currentComicID != -1)
 		{

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Bravovel;
+using BravoVel;
 using System.Linq;
 using BravoVel.Tutorial;
 

@@ -27,6 +27,7 @@ namespace BravoVel
 		protected string currentModuleName;
 
 		public static TutorialSystem Instance;//Singleton to make runtime searches less expensive
+		public enum TUTORIAL_STATE { UNITIALISED = -1, OFF = 0, ON = 1 }
 		/// <summary>
 		/// Gets the tutorial state.
 		/// </summary>

@@ -46,7 +46,7 @@ public class PlayerBuff : SaveDataBase
 
 	public void Reset()
 	{
-		if (buff.durationType == EBuffDurationType.DurationOnly)
+		if (buff.durationType == EBuffDurationType.Rounds)
 		{
 			int d = buff.duration;
 			if (d > durationRemaining) durationRemaining = d;
@@ -209,7 +209,7 @@ public class Player : SaveDataBase
 		EPlayerSkill[] skills = Enum.GetValues(typeof(EPlayerSkill)) as EPlayerSkill[];
 		skill = skills[UnityEngine.Random.Range(0, skills.Length)];
 
-		if (level == EDifficultyLevel.Easy)
+		if (level == EDifficultyLevel.Normal)
 		{
 			// Easy mode (Guaranteed with injections)
 			List<int> assignment = new List<int>{5, 4, 4, 3, 1, 0, 1, 1, 1, 1, 1};

@@ -63,10 +63,10 @@ public static class LocalisationManager
     }
 
 
-    public static string ActionTag(EGameAction gameAction, EActionState actionState = EActionState.Info, EResultComp resultComp = EResultComp.NONE)
+    public static string ActionTag(EGameAction gameAction, EActionState actionState = EActionState.None, EResultComp resultComp = EResultComp.NONE)
     {
         string data = "Game_Action_" + gameAction.ToString();
-        if (actionState != EActionState.Info) data += "_" + actionState.ToString();
+        if (actionState != EActionState.None) data += "_" + actionState.ToString();
         int totalItems = int.Parse(CacheManager.Get("playerTotal"));
         int totalPlayers = 36;
         int minIterate = 0, maxIterate = 0, exclude = -1;

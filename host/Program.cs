@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+// A player's commands: each runs, then the player loop runs on; `show` prints what the player sees.
+public static class Commands
+{
+	public static float frameSeconds = 1f;
+	public static List<GameObject> roots = new List<GameObject>();
+	public static bool quit;
+
+	// Builds the scene and runs its first frames.
+	public static void Start()
+	{
+		roots = SceneBuilder.Build();
+		PlayerLoop.RunFrame();
+	}
+
+	public static string Run(string line)
+	{
+		var output = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(output);
+		string[] words = line.Trim().Split(' ', 2);
+		string arg = words.Length > 1 ? words[1].Trim() : "";
+		try
+		{
+			float frames = frameSeconds;
+			switch (words[0].StartsWith("#") ? "" : words[0])
+			{
+				case "": frames = 0f; break;
+				case "show": Show(output); frames = 0f; break;
+				case "wait": frames = float.Parse(arg, CultureInfo.InvariantCulture); break;
+				case "quit": quit = true; frames = 0f; break;
+				case "click": Target<UIButton>(arg, b => b.isEnabled, "disabled").Click(); break;
+				case "toggle": Target<UIToggle>(arg, t => t.enabled, "disabled").Click(); break;
+				case "slide":
+					int cut = arg.LastIndexOf(' ');
+					Target<UISlider>(arg.Substring(0, Math.Max(cut, 0)), s => s.enabled, "disabled").value = float.Parse(arg.Substring(cut + 1), CultureInfo.InvariantCulture);
+					break;
+				case "pick":
+					for (cut = arg.IndexOf(' '); cut > 0 && Find(arg.Substring(0, cut)) == null; cut = arg.IndexOf(' ', cut + 1)) { }
+					UIPopupList list = Target<UIPopupList>(cut > 0 ? arg.Substring(0, cut) : arg, l => true, "");
+					string item = cut > 0 ? arg.Substring(cut + 1) : "";
+					if (!list.items.Contains(item))
+						throw new ArgumentException("no item '" + item + "' in " + arg.Substring(0, cut) + " (" + string.Join("|", list.items) + ")");
+					list.value = item;
+					break;
+				case "tap":
+					Collider collider = Target<Collider>(arg, c => c.enabled, "disabled");
+					Physics.pointerTarget = collider;
+					Input.ClickMouse(collider.transform.position);
+					break;
+				case "key": Input.TapKey(arg.Length == 1 && char.IsDigit(arg[0]) ? KeyCode.Alpha0 + (arg[0] - '0') : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+				default: throw new ArgumentException("unknown command '" + words[0] + "' (show, click, toggle, slide, pick, tap, key, wait, quit)");
+			}
+			PlayerLoop.Run(frames);
+		}
+		catch (Exception e)
+		{
+			output.WriteLine("error: " + (e is ArgumentException || e is FormatException ? e.Message : e.ToString()));
+		}
+		finally
+		{
+			Console.SetOut(stdout);
+		}
+		quit |= Application.quitRequested;
+		return output.ToString();
+	}
+
+	// The object at a path from a root (a/b/c), active or not.
+	public static GameObject Find(string path)
+	{
+		string[] parts = path.Trim('/').Split('/', 2);
+		foreach (GameObject r in roots.Where(r => r != null && r.name == parts[0]).Concat(new[] { GameObject.Find(parts[0]) }))
+		{
+			if (r == null || r.transform.parent != null)
+				continue;
+			Transform t = parts.Length == 1 ? r.transform : r.transform.Find(parts[1]);
+			if (t != null)
+				return t.gameObject;
+		}
+		return null;
+	}
+
+	static T Target<T>(string path, Func<T, bool> usable, string why) where T : Component
+	{
+		GameObject go = Find(path);
+		if (go == null)
+			throw new ArgumentException("no object " + path);
+		T c = go.GetComponent<T>();
+		if (c == null)
+			throw new ArgumentException(path + " has no " + typeof(T).Name);
+		if (!go.activeInHierarchy)
+			throw new ArgumentException(path + " is inactive");
+		if (!Visible(go))
+			throw new ArgumentException(path + " is hidden");
+		if (!usable(c))
+			throw new ArgumentException(path + " is " + why);
+		return c;
+	}
+
+	public static string PathOf(GameObject go)
+	{
+		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+	}
+
+	// Shown: active, and no panel above it disabled or faded out.
+	static bool Visible(GameObject go)
+	{
+		if (!go.activeInHierarchy)
+			return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			foreach (UIPanel p in t.GetComponents<UIPanel>())
+				if (!p.enabled || p.alpha <= 0f)
+					return false;
+		return true;
+	}
+
+	static IEnumerable<GameObject> Shown()
+	{
+		var seen = new HashSet<GameObject>();
+		foreach (GameObject r in roots.Concat(UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root.gameObject)))
+			if (r != null && r.transform.parent == null && seen.Add(r))
+				foreach (GameObject go in Tree(r))
+					yield return go;
+	}
+
+	static IEnumerable<GameObject> Tree(GameObject go)
+	{
+		if (!Visible(go))
+			yield break;
+		yield return go;
+		foreach (Transform child in go.transform)
+			foreach (GameObject g in Tree(child.gameObject))
+				yield return g;
+	}
+
+	public static void Show(TextWriter o)
+	{
+		GameScreen current = UIManager.instance.GetCurrentScreen();
+		o.WriteLine("screen: " + (current != null ? current.name : "none"));
+		o.WriteLine("overlays: " + string.Join(", ", UIManager.instance.overlays.Where(s => s.gameObject.activeInHierarchy).Select(s => s.name)));
+		var shown = Shown().ToList();
+		o.WriteLine("texts:");
+		foreach (GameObject go in shown)
+		{
+			UILabel label = go.GetComponent<UILabel>();
+			if (label != null && label.enabled && label.alpha > 0f && label.text.Trim() != "")
+				o.WriteLine("  " + PathOf(go) + ": " + label.text.Replace("\r", "").Replace("\n", " | "));
+		}
+		o.WriteLine("controls:");
+		foreach (GameObject go in shown)
+		{
+			string path = PathOf(go);
+			if (go.GetComponent<UIButton>() is UIButton b && b.isEnabled)
+				o.WriteLine("  click " + path);
+			if (go.GetComponent<UIToggle>() is UIToggle t && t.enabled)
+				o.WriteLine("  toggle " + path + " (" + (t.value ? "on" : "off") + ")");
+			if (go.GetComponent<UISlider>() is UISlider s && s.enabled)
+				o.WriteLine("  slide " + path + " (" + s.value.ToString("0.##", CultureInfo.InvariantCulture) + ")");
+			if (go.GetComponent<UIPopupList>() is UIPopupList l)
+				o.WriteLine("  pick " + path + " (" + l.value + " of " + string.Join("|", l.items) + ")");
+			if (go.GetComponent<Collider>() is Collider c && c.enabled)
+				o.WriteLine("  tap " + path);
+		}
+		if (!string.IsNullOrEmpty(SoundManager.instance.currentMusic))
+			o.WriteLine("music: " + SoundManager.instance.currentMusic);
+		HudScreen hud = (HudScreen)UIManager.instance.GetScreen("HudScreen");
+		if (hud.gameObject.activeInHierarchy && hud.messageLabel.gameObject.activeInHierarchy && hud.messageLabel.text != "")
+			o.WriteLine("message: " + hud.messageLabel.text.Replace("\r", "").Replace("\n", " | "));
+		var dice = CDiceManager.instance.diceRoller.dice.Where(d => d.gameObject.activeInHierarchy && d.animation.isPlaying).Select(Face).ToList();
+		if (dice.Count > 0)
+			o.WriteLine("dice: " + string.Join(" ", dice));
+	}
+
+	// The face a die shows, read from how Dice.StartRoll turned it.
+	static int Face(Dice d)
+	{
+		Vector3 f = d.diceObject.transform.rotation * Vector3.forward;
+		Vector3[] faces = { Vector3.right, Vector3.up, Vector3.back, Vector3.forward, Vector3.down, Vector3.left };
+		return Array.FindIndex(faces, v => Vector3.Distance(v, f) < 0.01f) + 1;
+	}
+}
+
+public static class Program
+{
+	public static void Main()
+	{
+		string data = Environment.GetEnvironmentVariable("CARDGAME_DATA");
+		if (!string.IsNullOrEmpty(data))
+			Application.persistentDataPath = Path.GetFullPath(data);
+		Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+		Commands.Start();
+		for (string line; !Commands.quit && (line = Console.ReadLine()) != null; )
+			Console.Write(Commands.Run(line));
+	}
+}

@@ -1,0 +1,32 @@
+namespace BravoVel
+{
+	public enum Achievements
+	{
+		A_Bleedin,
+		A_Call_Kenny,
+		A_Clumsy,
+		A_Cruelty_Zoo,
+		A_Fisto,
+		A_Glowin,
+		A_Groovy,
+		A_Hard,
+		A_Hot_Stuff,
+		A_I_Forgot,
+		A_It_Gets_Worse_Here_Everyday,
+		A_John_15,
+		A_Laser_Loser,
+		A_Laser_Lost,
+		A_Make_Your_Time,
+		A_Masochist,
+		A_Normal,
+		A_Please_Stand_Up,
+		A_Re_Dead,
+		A_Score,
+		A_Sooner_Or_Later,
+		A_Surprise,
+		A_Turnin,
+		A_Vandal,
+		A_Waning,
+		A_Welcome_To_Die,
+	}
+}

@@ -1,0 +1,10 @@
+using System.Xml.Serialization;
+
+public class Tag
+{
+	[XmlAttribute("name")]
+	public string name;
+
+	[XmlText]
+	public string text;
+}
