@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -12,6 +13,7 @@ public static class Commands
 	public static float frameSeconds = 1f;
 	public static List<GameObject> roots = new List<GameObject>();
 	public static bool quit;
+	static readonly SortedDictionary<int, int> seen = new SortedDictionary<int, int>();
 
 	// Builds the scene and runs its first frames.
 	public static void Start()
@@ -58,7 +60,16 @@ public static class Commands
 				case "key": Input.TapKey(arg.Length == 1 && char.IsDigit(arg[0]) ? KeyCode.Alpha0 + (arg[0] - '0') : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				default: throw new ArgumentException("unknown command '" + words[0] + "' (show, click, toggle, slide, pick, tap, key, wait, quit)");
 			}
-			PlayerLoop.Run(frames);
+			if (frames > 0f)
+				seen.Clear();
+			for (float t = 0f; t < frames - 1e-5f; t += PlayerLoop.frameTime)
+			{
+				PlayerLoop.RunFrame();
+				Dice[] dice = CDiceManager.instance.diceRoller.dice;
+				for (int i = 0; i < dice.Length; i++)
+					if (dice[i].gameObject.activeInHierarchy && dice[i].animation.isPlaying)
+						seen[i] = Face(dice[i]);
+			}
 		}
 		catch (Exception e)
 		{
@@ -72,19 +83,24 @@ public static class Commands
 		return output.ToString();
 	}
 
-	// The object at a path from a root (a/b/c), active or not.
+	// The object at a path from a root (a/b/c; "name#2": the second of several active siblings so named), active or not.
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Trim('/').Split('/', 2);
-		foreach (GameObject r in roots.Where(r => r != null && r.name == parts[0]).Concat(new[] { GameObject.Find(parts[0]) }))
+		string[] parts = path.Trim('/').Split('/');
+		var tops = roots.Concat(new[] { GameObject.Find(parts[0]) }).Where(r => r != null && r.transform.parent == null).Select(r => r.transform);
+		IEnumerable<Transform> level = tops.Distinct();
+		Transform found = null;
+		foreach (string part in parts)
 		{
-			if (r == null || r.transform.parent != null)
-				continue;
-			Transform t = parts.Length == 1 ? r.transform : r.transform.Find(parts[1]);
-			if (t != null)
-				return t.gameObject;
+			string[] p = part.Split('#');
+			int index = p.Length > 1 && int.TryParse(p[1], out int i) ? i : 1;
+			var named = level.Where(t => t.name == p[0]).ToList();
+			found = (named.Any(t => t.gameObject.activeSelf) ? named.Where(t => t.gameObject.activeSelf) : named).Skip(index - 1).FirstOrDefault();
+			if (found == null)
+				return null;
+			level = found.Cast<Transform>();
 		}
-		return null;
+		return found.gameObject;
 	}
 
 	static T Target<T>(string path, Func<T, bool> usable, string why) where T : Component
@@ -106,7 +122,11 @@ public static class Commands
 
 	public static string PathOf(GameObject go)
 	{
-		return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+		Transform parent = go.transform.parent;
+		if (parent == null)
+			return go.name;
+		var same = parent.Cast<Transform>().Where(t => t.name == go.name && t.gameObject.activeSelf).ToList();
+		return PathOf(parent.gameObject) + "/" + go.name + (same.Count > 1 ? "#" + (same.IndexOf(go.transform) + 1) : "");
 	}
 
 	// Shown: active, and no panel above it disabled or faded out.
@@ -132,12 +152,22 @@ public static class Commands
 
 	static IEnumerable<GameObject> Tree(GameObject go)
 	{
-		if (!Visible(go))
+		if (!Visible(go) || FacingAway(go))
 			yield break;
 		yield return go;
 		foreach (Transform child in go.transform)
 			foreach (GameObject g in Tree(child.gameObject))
 				yield return g;
+	}
+
+	// A card shows its back until flipped, then its front.
+	static bool FacingAway(GameObject go)
+	{
+		CardObject card = go.transform.parent != null ? go.transform.parent.GetComponent<CardObject>() : null;
+		if (card == null)
+			return false;
+		bool flipped = (ECardState)typeof(CardObject).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(card) == ECardState.Flipped;
+		return go.name.StartsWith(flipped ? "back" : "front");
 	}
 
 	public static void Show(TextWriter o)
@@ -168,14 +198,17 @@ public static class Commands
 			if (go.GetComponent<Collider>() is Collider c && c.enabled)
 				o.WriteLine("  tap " + path);
 		}
+		if (MotionComicManager.instance != null && MotionComicManager.instance.IsComicPlaying)
+			o.WriteLine("comic: " + MotionComicManager.instance.comics[MotionComicManager.instance.currentComicID].name);
 		if (!string.IsNullOrEmpty(SoundManager.instance.currentMusic))
 			o.WriteLine("music: " + SoundManager.instance.currentMusic);
 		HudScreen hud = (HudScreen)UIManager.instance.GetScreen("HudScreen");
 		if (hud.gameObject.activeInHierarchy && hud.messageLabel.gameObject.activeInHierarchy && hud.messageLabel.text != "")
 			o.WriteLine("message: " + hud.messageLabel.text.Replace("\r", "").Replace("\n", " | "));
-		var dice = CDiceManager.instance.diceRoller.dice.Where(d => d.gameObject.activeInHierarchy && d.animation.isPlaying).Select(Face).ToList();
-		if (dice.Count > 0)
-			o.WriteLine("dice: " + string.Join(" ", dice));
+		int half = CDiceManager.instance.diceRoller.dice.Length / 2;
+		var rolls = new[] { ("you", seen.Where(d => d.Key < half)), ("enemy", seen.Where(d => d.Key >= half)) }.Where(r => r.Item2.Any());
+		if (rolls.Any())
+			o.WriteLine("dice: " + string.Join(", ", rolls.Select(r => r.Item1 + " " + string.Join(" ", r.Item2.Select(d => d.Value)))));
 	}
 
 	// The face a die shows, read from how Dice.StartRoll turned it.

@@ -213,6 +213,7 @@ public class Game : SaveDataBase, ITutorial
 		}
 
 		decks = Main.instance.deckLookup[gameDifficulty];
+		navigation = Main.instance.navigationLookup[gameDifficulty];
 
 		// Cards
 		if(preassignedCards == null)
@@ -2268,8 +2269,8 @@ public class Game : SaveDataBase, ITutorial
 	public static void SaveCreate()
 	{
 		Game game = current;
-		saveStateGame = game.Copy() as Game;
-		saveStatePlayer = Player.current.Copy() as Player;
+		saveStateGame = JsonWrapper.Deserialise<Game>(JsonWrapper.Serialise(game));
+		saveStatePlayer = JsonWrapper.Deserialise<Player>(JsonWrapper.Serialise(Player.current));
 	}
 
 	public static void SaveGame(string saveName, string date, Game game, Player player)

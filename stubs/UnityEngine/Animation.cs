@@ -90,7 +90,19 @@ namespace UnityEngine
 		{
 			unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
 		}
-		public void SetTrigger(string name) { parameters[name] = true; triggers.Add(name); }
+		// Animation events: the clip a trigger starts calls a function on the receiver after its length, unless another trigger leaves that state first.
+		readonly Dictionary<string, KeyValuePair<float, string>> events = new Dictionary<string, KeyValuePair<float, string>>();
+		MonoBehaviour eventReceiver;
+		string pendingEvent;
+		public void AddEvent(string trigger, float time, MonoBehaviour receiver, string function) { events[trigger] = new KeyValuePair<float, string>(time, function); eventReceiver = receiver; }
+		public void SetTrigger(string name)
+		{
+			parameters[name] = true;
+			triggers.Add(name);
+			if (pendingEvent != null) eventReceiver.CancelInvoke(pendingEvent);
+			pendingEvent = null;
+			if (events.TryGetValue(name, out KeyValuePair<float, string> e)) { pendingEvent = e.Value; eventReceiver.Invoke(e.Value, e.Key); }
+		}
 		public void ResetTrigger(string name) { parameters[name] = false; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }

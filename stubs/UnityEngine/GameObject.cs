@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -41,7 +40,6 @@ namespace UnityEngine
 		{
 			get { return _activeSelf && !constructing && !_isPrefab && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value)
 		{
 			if (_activeSelf == value) return;
@@ -90,7 +88,6 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
-		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
 		public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
 		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
 
@@ -134,20 +131,18 @@ namespace UnityEngine
 			foreach (GameObject g in SelfAndDescendants(false).ToList()) g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
 		}
 
+		// A plain name is searched everywhere; a path ("Root/Child") starts at a root object.
 		public static GameObject Find(string name)
 		{
-			if (name.Contains("/"))
+			if (!name.Contains("/")) return PlayerLoop.gameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+			foreach (GameObject g in PlayerLoop.gameObjects.ToArray())
 			{
-				string first = name.TrimStart('/').Split('/')[0];
-				foreach (GameObject g in PlayerLoop.gameObjects)
-					if (g.transform.parent == null && g.activeInHierarchy && g.name == first)
-					{
-						Transform t = name.IndexOf('/', 1) < 0 ? g.transform : g.transform.Find(name.TrimStart('/').Substring(first.Length + 1));
-						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-					}
-				return null;
+				if (g.transform.parent != null || g.name != parts[0]) continue;
+				Transform t = parts.Length == 1 ? g.transform : g.transform.Find(parts[1]);
+				if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
 			}
-			return PlayerLoop.gameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+			return null;
 		}
 
 		public Camera camera { get { return GetComponent<Camera>(); } }
@@ -161,8 +156,8 @@ namespace UnityEngine
 			foreach (Component c in components.ToArray()) if (!(c is Transform)) c.DestroyComponent(false);
 			foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyNow();
 			transform.parent?.children.Remove(transform);
-			destroyed = transform.destroyed = true;
 			PlayerLoop.gameObjects.Remove(this);
+			destroyed = transform.destroyed = true;
 		}
 	}
 
@@ -181,13 +176,13 @@ namespace UnityEngine
 		internal virtual void DestroyComponent(bool alone)
 		{
 			if (destroyed || this is Transform) return;
-			destroyed = true;
 			if (alone) gameObject.components.Remove(this);
+			if (this is MonoBehaviour mb) PlayerLoop.behaviours.Remove(mb);
+			destroyed = true;
 		}
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 		public Component[] GetComponents(Type type) { return gameObject.GetComponents(type); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
@@ -232,9 +227,6 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-		public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-		public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
 		public Transform FindChild(string path) { return Find(path); }
 		public Transform Find(string path)
 		{
@@ -254,10 +246,5 @@ namespace UnityEngine
 		}
 		public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
 		public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
-		public Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
-		public Vector3 forward { get { return localRotation * Vector3.forward; } }
-		public Vector3 up { get { return localRotation * Vector3.up; } }
-		public Vector3 right { get { return localRotation * Vector3.right; } }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity cannot be had here): Debug, attributes, and small engine types.
+// Stand-in for UnityEngine (Unity cannot be had here): Debug (to standard error) and the inspector attributes.
 using System;
 
 namespace UnityEngine

@@ -48,7 +48,6 @@ namespace UnityEngine
 			StopAllCoroutines();
 			CancelInvoke();
 			base.DestroyComponent(alone);
-			PlayerLoop.behaviours.Remove(this);
 		}
 
 		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();

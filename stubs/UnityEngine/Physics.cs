@@ -67,12 +67,10 @@ namespace UnityEngine
 				return null;
 			}
 		}
-		public static Camera[] allCameras { get { return (Camera[])Object.FindObjectsOfType(typeof(Camera)); } }
 
 		// No projection is simulated: screen points and world points map one to one.
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(new Vector3(position.x, position.y, transform.position.z), Vector3.forward); }
 		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 	}
 
 	public struct LayerMask

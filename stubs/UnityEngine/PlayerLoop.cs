@@ -45,12 +45,9 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in list) if (StartIfNeeded(b)) b.Message("OnGUI");
 			foreach (Coroutine c in coroutines.ToArray()) if (c.Ready(true)) c.Step();
 
-			foreach (var d in destroyQueue.ToArray())
-			{
-				if (d.Value > Time.time) continue;
-				destroyQueue.Remove(d);
-				Object.DestroyImmediate(d.Key);
-			}
+			var due = destroyQueue.FindAll(d => d.Value <= Time.time);
+			destroyQueue.RemoveAll(d => d.Value <= Time.time);
+			foreach (var d in due) Object.DestroyImmediate(d.Key);
 			Input.EndFrame();
 		}
 

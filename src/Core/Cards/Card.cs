@@ -43,7 +43,7 @@ public class CardBase : Base
     [XmlAttribute("GlobalMaxUses")]
     public int globalMaxUses = 999;
 
-    [XmlElement("AirDrop"), XmlArrayItem("Equipment")]
+    [XmlArray("AirDrop"), XmlArrayItem("Equipment")]
     public Equipment[] airDrop;
 
     [XmlArray("Events"), XmlArrayItem("Event")]

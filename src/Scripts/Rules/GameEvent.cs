@@ -38,7 +38,6 @@ public class GameEvent
     [XmlArrayItem("Cond")]
     public ParameterCondition[] parameterConditions; 
 
-    [XmlElement("ConditionTrap")]
     [XmlElement("ConditionEnemy")]
     public ConditionCard conditionCard;
 

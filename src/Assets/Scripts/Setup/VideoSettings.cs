@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Starts from Data/Config/VideoConfig (lines "Key=Value": Width, Height, WindowMode, VSync, AntiAliasing).
+// Starts from Data/Config/VideoConfig ("Key=Value" lines: ResolutionWidth, ResolutionHeight, WindowMode (EWindowedType),
+// VSync (EVSync), AntiAliasing (EAntiAliasing); other lines are not video settings of this game).
 public class VideoSettings
 {
 	public class Resolution
@@ -27,13 +28,14 @@ public class VideoSettings
 			string[] pair = line.Trim().Split('=');
 			if (pair.Length != 2)
 				continue;
+			string value = pair[1].Trim();
 			switch (pair[0].Trim())
 			{
-				case "Width": Width = int.Parse(pair[1]); break;
-				case "Height": Height = int.Parse(pair[1]); break;
-				case "WindowMode": WindowMode = (EState)Enum.Parse(typeof(EState), pair[1].Trim()); break;
-				case "VSync": VSync = (EState)Enum.Parse(typeof(EState), pair[1].Trim()); break;
-				case "AntiAliasing": AntiAliasing = (EAntiAliasing)Enum.Parse(typeof(EAntiAliasing), pair[1].Trim()); break;
+				case "ResolutionWidth": Width = int.Parse(value); break;
+				case "ResolutionHeight": Height = int.Parse(value); break;
+				case "WindowMode": WindowMode = value == EWindowedType.Windowed.ToString() ? EState.On : EState.Off; break;
+				case "VSync": VSync = value == EVSync.VSync_0.ToString() ? EState.Off : EState.On; break;
+				case "AntiAliasing": AntiAliasing = (EAntiAliasing)Enum.Parse(typeof(EAntiAliasing), value); break;
 			}
 		}
 	}
@@ -43,6 +45,7 @@ public class VideoSettings
 		return width + " x " + height;
 	}
 
+	[Newtonsoft.Json.JsonIgnore]
 	public string CurrentResolution
 	{
 		get { return Name(Width, Height); }
@@ -51,17 +54,11 @@ public class VideoSettings
 	// The screen's modes and the current one, by name
 	public IDictionary<string, Resolution> GetSupportedResolutionMap()
 	{
-		SortedDictionary<string, Resolution> map = new SortedDictionary<string, Resolution>(Comparer<string>.Create(CompareNames));
+		Dictionary<string, Resolution> map = new Dictionary<string, Resolution>();
 		foreach (UnityEngine.Resolution r in Screen.resolutions)
 			map[Name(r.width, r.height)] = new Resolution { Width = r.width, Height = r.height };
 		map[CurrentResolution] = new Resolution { Width = Width, Height = Height };
 		return map;
-	}
-
-	private static int CompareNames(string a, string b)
-	{
-		int[] x = Array.ConvertAll(a.Split('x'), int.Parse), y = Array.ConvertAll(b.Split('x'), int.Parse);
-		return x[0] != y[0] ? x[0].CompareTo(y[0]) : x[1].CompareTo(y[1]);
 	}
 
 	public IList<string> GetSupportedResolutions()
