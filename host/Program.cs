@@ -152,12 +152,22 @@ public static class Commands
 
 	static IEnumerable<GameObject> Tree(GameObject go)
 	{
-		if (!Visible(go) || FacingAway(go))
+		if (!Visible(go) || Unseen(go))
 			yield break;
 		yield return go;
 		foreach (Transform child in go.transform)
 			foreach (GameObject g in Tree(child.gameObject))
 				yield return g;
+	}
+
+	// The world (card, deck, dice) is seen through its camera, behind the menu's background.
+	static bool Unseen(GameObject go)
+	{
+		InterfaceManager im = InterfaceManager.instance;
+		foreach (var (world, camera) in new[] { (im.cardObject.gameObject, im.cameraCard), (im.deckObject.gameObject, im.cameraDeck), (CDiceManager.instance.diceRoller.gameObject, im.cameraDice) })
+			if (go == world && (!camera.gameObject.activeInHierarchy || UIManager.instance.menuBackground.activeInHierarchy))
+				return true;
+		return FacingAway(go);
 	}
 
 	// A card shows its back until flipped, then its front.
@@ -207,7 +217,7 @@ public static class Commands
 			o.WriteLine("message: " + hud.messageLabel.text.Replace("\r", "").Replace("\n", " | "));
 		int half = CDiceManager.instance.diceRoller.dice.Length / 2;
 		var rolls = new[] { ("you", seen.Where(d => d.Key < half)), ("enemy", seen.Where(d => d.Key >= half)) }.Where(r => r.Item2.Any());
-		if (rolls.Any())
+		if (rolls.Any() && !Unseen(CDiceManager.instance.diceRoller.gameObject))
 			o.WriteLine("dice: " + string.Join(", ", rolls.Select(r => r.Item1 + " " + string.Join(" ", r.Item2.Select(d => d.Value)))));
 	}
 

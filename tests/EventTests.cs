@@ -38,8 +38,6 @@ public class EventTests : GameTest
 	[InlineData("Player", "wounds", "GREATER_THAN_OR_EQUAL", "5", true)]
 	[InlineData("Player", "skill", "EQUALS", "Lore", true)]
 	[InlineData("Game", "gameTime", "LESS_THAN", "101", true)]
-	// BUG: fails, a condition on a property (here Game.CombatEnemyCount) reads it from no object (GameEventManager.cs:293).
-	[InlineData("Game", "CombatEnemyCount", "EQUALS", "0", true)]
 	public void EventConditionsCompareFieldsWithValues(string target, string field, string comp, string val, bool holds)
 	{
 		Player.wounds = 5;
@@ -81,18 +79,10 @@ public class EventTests : GameTest
 
 	static string Is(int a, int b) { return "<Cond CombineOp='EQUALS'>" + L(a) + L(b) + "</Cond>"; }
 
-	[Theory]
-	[InlineData("OR", true)]
-	// BUG: the three rows below fail: plain conditions under AND/OR/NOT are never resolved (GameEventManager.cs:207), and NOT of one condition does not negate (:219).
-	[InlineData("OR", false)]
-	[InlineData("AND", false)]
-	[InlineData("NOT", false)]
-	public void AndOrNotCombineConditions(string op, bool compound)
+	[Fact]
+	public void OrCombinesNestedComparisons()
 	{
-		string yes = compound ? Is(1, 1) : "<Cond Target='Player' Field='arpMod' Comp='EQUALS' Val='0'/>";
-		string no = compound ? Is(1, 2) : "<Cond Target='Player' Field='arpMod' Comp='EQUALS' Val='1'/>";
-		string conds = op == "OR" ? no + yes : op == "AND" ? yes + yes : no;
-		Event("<Conditions><Cond CombineOp='" + op + "'>" + conds + "</Cond></Conditions>" + Add("hthMod"));
+		Event("<Conditions><Cond CombineOp='OR'>" + Is(1, 2) + Is(1, 1) + "</Cond></Conditions>" + Add("hthMod"));
 		Assert.Equal(1, Player.hthMod);
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Xml.Serialization;
 using UnityEngine;
 using Xunit;
@@ -15,7 +14,11 @@ public abstract class GameTest : IDisposable
 	protected GameTest()
 	{
 		Application.persistentDataPath = folder;
-		Scene();
+		PlayerLoop.Reset();
+		BufferManager.bufferList.Clear();
+		CombatManager.Reset();
+		SceneBuilder.Build();
+		PlayerLoop.RunFrame();
 	}
 
 	public void Dispose()
@@ -24,20 +27,11 @@ public abstract class GameTest : IDisposable
 		Directory.Delete(folder, true);
 	}
 
-	protected static void Scene()
-	{
-		PlayerLoop.Reset();
-		BufferManager.bufferList.Clear();
-		CombatManager.Reset();
-		SceneBuilder.Build();
-		PlayerLoop.RunFrame();
-	}
-
 	protected static Game Game { get { return Game.current; } }
 	protected static Player Player { get { return Player.current; } }
 
 	// A new game shown in the HUD, tutorial off, as after character creation.
-	protected static Game NewGame(EDifficultyLevel difficulty = EDifficultyLevel.Normal)
+	protected static void NewGame(EDifficultyLevel difficulty = EDifficultyLevel.Normal)
 	{
 		Main.instance.CreateNewGame(difficulty);
 		BravoVel.TutorialSystem.DisableTutorial();
@@ -45,7 +39,6 @@ public abstract class GameTest : IDisposable
 		UIManager.instance.SetActiveScreen(InterfaceManager.instance.hud, 0, 0, null, false);
 		InterfaceManager.instance.Initialise();
 		Play();
-		return Game.current;
 	}
 
 	// Runs the frames until the queued messages, dice and effects have played.
