@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 
 // A player's commands: each runs, then the player loop runs on; `show` prints what the player sees.
@@ -13,11 +12,14 @@ public static class Commands
 	public static float frameSeconds = 1f;
 	public static List<GameObject> roots = new List<GameObject>();
 	public static bool quit;
+	// The faces the dice showed since the player's last action.
 	static readonly SortedDictionary<int, int> seen = new SortedDictionary<int, int>();
 
 	// Builds the scene and runs its first frames.
 	public static void Start()
 	{
+		quit = Application.quitRequested = false;
+		seen.Clear();
 		roots = SceneBuilder.Build();
 		PlayerLoop.RunFrame();
 	}
@@ -46,10 +48,10 @@ public static class Commands
 					break;
 				case "pick":
 					for (cut = arg.IndexOf(' '); cut > 0 && Find(arg.Substring(0, cut)) == null; cut = arg.IndexOf(' ', cut + 1)) { }
-					UIPopupList list = Target<UIPopupList>(cut > 0 ? arg.Substring(0, cut) : arg, l => true, "");
-					string item = cut > 0 ? arg.Substring(cut + 1) : "";
+					string path = cut > 0 ? arg.Substring(0, cut) : arg, item = cut > 0 ? arg.Substring(cut + 1) : "";
+					UIPopupList list = Target<UIPopupList>(path, l => l.enabled, "disabled");
 					if (!list.items.Contains(item))
-						throw new ArgumentException("no item '" + item + "' in " + arg.Substring(0, cut) + " (" + string.Join("|", list.items) + ")");
+						throw new ArgumentException("no item '" + item + "' in " + path + " (" + string.Join("|", list.items) + ")");
 					list.value = item;
 					break;
 				case "tap":
@@ -60,7 +62,7 @@ public static class Commands
 				case "key": Input.TapKey(arg.Length == 1 && char.IsDigit(arg[0]) ? KeyCode.Alpha0 + (arg[0] - '0') : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				default: throw new ArgumentException("unknown command '" + words[0] + "' (show, click, toggle, slide, pick, tap, key, wait, quit)");
 			}
-			if (frames > 0f)
+			if (frames > 0f && words[0] != "wait")
 				seen.Clear();
 			for (float t = 0f; t < frames - 1e-5f; t += PlayerLoop.frameTime)
 			{
@@ -143,9 +145,9 @@ public static class Commands
 
 	static IEnumerable<GameObject> Shown()
 	{
-		var seen = new HashSet<GameObject>();
+		var done = new HashSet<GameObject>();
 		foreach (GameObject r in roots.Concat(UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root.gameObject)))
-			if (r != null && r.transform.parent == null && seen.Add(r))
+			if (r != null && r.transform.parent == null && done.Add(r))
 				foreach (GameObject go in Tree(r))
 					yield return go;
 	}
@@ -170,14 +172,14 @@ public static class Commands
 		return FacingAway(go);
 	}
 
-	// A card shows its back until flipped, then its front.
+	// A card shows its back until flipped, then its front; its progress figures show on both.
 	static bool FacingAway(GameObject go)
 	{
 		CardObject card = go.transform.parent != null ? go.transform.parent.GetComponent<CardObject>() : null;
-		if (card == null)
+		if (card == null || go.name.EndsWith("Label"))
 			return false;
 		bool flipped = (ECardState)typeof(CardObject).GetField("state", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(card) == ECardState.Flipped;
-		return go.name.StartsWith(flipped ? "back" : "front");
+		return go.name.StartsWith("back") == flipped;
 	}
 
 	public static void Show(TextWriter o)
@@ -203,7 +205,7 @@ public static class Commands
 				o.WriteLine("  toggle " + path + " (" + (t.value ? "on" : "off") + ")");
 			if (go.GetComponent<UISlider>() is UISlider s && s.enabled)
 				o.WriteLine("  slide " + path + " (" + s.value.ToString("0.##", CultureInfo.InvariantCulture) + ")");
-			if (go.GetComponent<UIPopupList>() is UIPopupList l)
+			if (go.GetComponent<UIPopupList>() is UIPopupList l && l.enabled)
 				o.WriteLine("  pick " + path + " (" + l.value + " of " + string.Join("|", l.items) + ")");
 			if (go.GetComponent<Collider>() is Collider c && c.enabled)
 				o.WriteLine("  tap " + path);

@@ -89,7 +89,7 @@ public class GameEventOverlay : GameScreen
 		this.tutorialModule = null;
 	}
 
-	public void AddTextParams (string tag, string replacement, bool autoTranslate = false)
+	public void AddTextParams (string tag, string replacement, bool autoTranslate = true)
 	{
 		autoText.AddParams (tag, replacement, true);
 

@@ -17,7 +17,7 @@ public abstract class GameTest : IDisposable
 		PlayerLoop.Reset();
 		BufferManager.bufferList.Clear();
 		CombatManager.Reset();
-		SceneBuilder.Build();
+		Commands.roots = SceneBuilder.Build();
 		PlayerLoop.RunFrame();
 	}
 

@@ -366,6 +366,7 @@ public class CharacterCreatorScreen : GameScreen, BravoVel.ITutorial
 		invSubScreen.HideSubScreen();
 		infoSubScreen.HideSubScreen();
 		slotSubScreen.ShowSubScreen();
+		startButton.gameObject.SetActive(true);
 		slotSubScreen.UpdateAddButtons(pointsLeft);
 		equipmentPointsLeft.text = pointsLeft.ToString();
 	}
