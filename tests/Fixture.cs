@@ -13,7 +13,13 @@ public abstract class GameTest : IDisposable
 
 	protected GameTest()
 	{
-		Application.persistentDataPath = folder;
+		Load(folder);
+	}
+
+	// The scene built anew, as at a start of the game, over the given save folder.
+	protected static void Load(string dataPath)
+	{
+		Application.persistentDataPath = dataPath;
 		PlayerLoop.Reset();
 		BufferManager.bufferList.Clear();
 		CombatManager.Reset();

@@ -115,12 +115,7 @@ public class JobTests : GameTest
 		Directory.CreateDirectory(next);
 		foreach (string file in Directory.GetFiles(Application.persistentDataPath))
 			File.Copy(file, Path.Combine(next, Path.GetFileName(file)));
-		Application.persistentDataPath = next;
-		PlayerLoop.Reset();
-		BufferManager.bufferList.Clear();
-		CombatManager.Reset();
-		Commands.roots = SceneBuilder.Build();
-		PlayerLoop.RunFrame();
+		Load(next);
 	}
 
 	static IAchievement Achievement(Achievements name)
