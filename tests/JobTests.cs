@@ -508,13 +508,27 @@ public class JobTests : GameTest
 	[Fact]
 	public void Job21_EveryShownTextIsLocalised()
 	{
-		string shown = Do("wait 3", "click Frontend_PC_Panel/settingsButton", "show");
-		Begin(1, Card("Enemy_Jaguar"));
+		TutorialSystem.DisableTutorial();
+		string shown = Do("wait 3", "click Frontend_PC_Panel/settingsButton", "show", "click Frontend_PC_Panel/newGameButton");
+		UnityEngine.Random.InitState(1);
+		Do("click Sub_Play/startButton");
+		Game.cards[0] = Card("Enemy_Jaguar");
+		Do("click " + Creation + "createCharacterObject/createCharacterButton", "click " + Creation + "statsSubScreen/firstStatsButton");
+		// every category's list in character creation, and each item's info panel
+		foreach (string section in new[] { "HtH", "Gun", "Heavy", "Clothing", "Device" })
+		{
+			string list = Do("click " + Creation + "slotSubScreen/Section_" + section + "/buttonObject/addButton", "show");
+			foreach (Match item in Regex.Matches(list, @"click (\S+/equipmentListTable/[^/\n]+/button)\n"))
+				shown += list + Do("click " + item.Groups[1].Value, "show");
+			Do("click " + Creation + "invSubScreen/invBackButton");
+		}
+		Do("click " + Creation + "startButton", "click Confirm_Overlay/buttonConfirm", "click MotionComicManager/buttonParent/buttonSkip", "click Sub_MainGame_Popup/button");
 		shown += Flip() + Do("click HudScreen/buttonInventory", "show", "click Inventory_PC_Panel/buttonExit");
 		Act("Fight");
 		shown += Show();
 		string texts = string.Join("\n", shown.Split('\n').Where(l => Regex.IsMatch(l, @"^  \S+: |^message: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)));
 		Assert.Contains("Jaguar", texts);
+		Assert.Contains("Rations", texts);
 		Assert.DoesNotMatch(@"\b[A-Z][A-Za-z]*_[A-Za-z0-9_]+|\[[a-z]+\.|%[a-z]", texts);
 	}
 }
