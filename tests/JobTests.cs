@@ -28,12 +28,13 @@ public class JobTests : GameTest
 
 	static string Text(string shown, string pattern) { return Regex.Match(shown, pattern).Groups[1].Value; }
 
-	// Lets the game play on until it waits for the player again.
+	// Lets the game play on until it waits for the player again (a comic waits for its skip at once).
 	static void Settle()
 	{
 		for (int i = 0; i < 30 && (InterfaceManager.instance.isAnimating || Game != null && Game.HasAnimations); i++)
 			Do("wait 1");
-		Do("wait 2");
+		for (int i = 0; i < 20 && !MotionComicManager.instance.IsComicPlaying; i++)
+			Do("wait 0.1");
 	}
 
 	// The HUD button that reads this label, clicked and played out.
@@ -105,7 +106,7 @@ public class JobTests : GameTest
 			else
 				Act("Charge");
 		}
-		Do("wait 3");
+		Settle();
 	}
 
 	// The next run of the game: the scene built anew on a copy of the save folder, so every file is read again.
@@ -336,8 +337,10 @@ public class JobTests : GameTest
 		Assert.Contains("Sub_MainGame_Popup/autoTitle/label: The City", region);
 		string city = Do("click Sub_MainGame_Popup/button", "wait 2", "show");
 		Assert.Contains("deckObject/backAuto/label: City", city);
+		Assert.Contains("_Action/label: Wait", city);
 		Assert.Equal(1, Game.deckIndex);
 		Assert.Equal(0, Game.cardIndex);
+		Assert.Contains("frontTitle/label: " + LocalisationManager.Text(Game.cards[0].name), Flip());
 	}
 
 	[Fact]

@@ -90,19 +90,21 @@ namespace UnityEngine
 		{
 			unchecked { int h = (int)2166136261; foreach (char c in name) h = (h ^ c) * 16777619; return h; }
 		}
-		// Animation events: the clip a trigger starts calls a function on the receiver after its length, unless another trigger leaves that state first.
+		// Animation events: the clip a trigger starts calls a function on the receiver after its length, unless another trigger leaves that state
+		// first or the animator's object is turned off; the receiver's CancelInvoke does not stop it.
 		readonly Dictionary<string, KeyValuePair<float, string>> events = new Dictionary<string, KeyValuePair<float, string>>();
 		MonoBehaviour eventReceiver;
-		string pendingEvent;
+		PlayerLoop.Invocation pendingEvent;
 		public void AddEvent(string trigger, float time, MonoBehaviour receiver, string function) { events[trigger] = new KeyValuePair<float, string>(time, function); eventReceiver = receiver; }
 		public void SetTrigger(string name)
 		{
 			parameters[name] = true;
 			triggers.Add(name);
-			if (pendingEvent != null) eventReceiver.CancelInvoke(pendingEvent);
-			pendingEvent = null;
-			if (events.TryGetValue(name, out KeyValuePair<float, string> e)) { pendingEvent = e.Value; eventReceiver.Invoke(e.Value, e.Key); }
+			Deactivated();
+			if (events.TryGetValue(name, out KeyValuePair<float, string> e))
+				PlayerLoop.invokes.Add(pendingEvent = new PlayerLoop.Invocation { owner = eventReceiver, methodName = e.Value, time = Time.time + e.Key, animationEvent = true });
 		}
+		internal override void Deactivated() { PlayerLoop.invokes.Remove(pendingEvent); pendingEvent = null; }
 		public void ResetTrigger(string name) { parameters[name] = false; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
 		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }

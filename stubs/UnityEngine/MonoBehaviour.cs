@@ -114,8 +114,8 @@ namespace UnityEngine
 		{
 			PlayerLoop.invokes.Add(new PlayerLoop.Invocation { owner = this, methodName = methodName, time = Time.time + time, repeatRate = repeatRate });
 		}
-		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this); }
-		public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this && i.methodName == methodName); }
+		public void CancelInvoke() { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this && !i.animationEvent); }
+		public void CancelInvoke(string methodName) { PlayerLoop.invokes.RemoveAll(i => i.owner == (object)this && !i.animationEvent && i.methodName == methodName); }
 		public bool IsInvoking() { return PlayerLoop.invokes.Any(i => i.owner == (object)this); }
 		public bool IsInvoking(string methodName) { return PlayerLoop.invokes.Any(i => i.owner == (object)this && i.methodName == methodName); }
 	}

@@ -19,6 +19,7 @@ namespace UnityEngine
 			public MonoBehaviour owner;
 			public string methodName;
 			public float time, repeatRate;
+			public bool animationEvent;
 		}
 
 		public static void RunFrame()

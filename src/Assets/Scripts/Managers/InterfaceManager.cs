@@ -490,6 +490,8 @@ public class InterfaceManager : MonoBehaviour
 		SetDeckProgress ();
 		SetOverlayType (EOverlayType.Region);
 		SetupCardObject ();
+		if (Game.current.currentTimeSlice == ETimeSlice.PostCard)
+			NextTime ();
 	}
 
 	public void EvaluateProgress()
