@@ -84,7 +84,12 @@ public class CombatTests : GameTest
 		Shoot(weapon);
 		Assert.Equal(killed, CombatManager.combatList.Count == 0);
 		if (!killed)
+		{
 			Assert.Equal(armour - 1, CombatManager.currentEnemy.Armour);
+			// the shot it survives brings it to melee, where the HUD offers a desperate shot
+			Assert.Equal(EEnemyPosition.Melee, CombatManager.currentPosition);
+			Assert.Contains(EGameAction.DesperateShot, Game.EvaluateActions());
+		}
 	}
 
 	[Theory]

@@ -415,14 +415,14 @@ public static class CombatManager
 
         if (hitEnemy)
         {
-            if (statPlayer == EPlayerStat.Marksmanship)
-            {
-                currentGame.Action(EGameAction.DesperateShot, true);
-            }
-
             if (statEnemy == EEnemyStat.Reflex && !rangedEnemy)
             {
                 EvaluatePosition(EEnemyPosition.Melee);
+            }
+
+            if (statPlayer == EPlayerStat.Marksmanship)
+            {
+                currentGame.Action(EGameAction.DesperateShot, true);
             }
 
             if (!isSpread && currentEquipment.spread)
