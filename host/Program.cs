@@ -119,7 +119,38 @@ public static class Commands
 			throw new ArgumentException(path + " is hidden");
 		if (!usable(c))
 			throw new ArgumentException(path + " is " + why);
+		if (Covered(go, Uncovered()))
+			throw new ArgumentException(path + " is covered");
 		return c;
+	}
+
+	// The main menu's overlays open beside it, not over it.
+	static readonly string[] besideMenu = { "Sub_Play", "Sub_Load", "Sub_Settings", "Sub_Extra", "Sub_Credits", "Sub_Social", "Sub_Cinematics" };
+
+	// What the panels on top leave uncovered: a playing comic, else a shown tutorial popup, else the overlay opened last and those
+	// opened after the one it covers; null when nothing covers the screen.
+	static List<GameObject> Uncovered()
+	{
+		if (MotionComicManager.instance != null && MotionComicManager.instance.IsComicPlaying)
+			return new List<GameObject> { MotionComicManager.instance.gameObject };
+		var open = ((List<GameScreen>)typeof(UIManager).GetField("activeOverlays", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(UIManager.instance))
+			.Where(o => o.gameObject.activeInHierarchy).ToList();
+		GameScreen tutorial = open.Find(o => o is TutorialPopupOverlay);
+		if (tutorial != null)
+			return new List<GameObject> { tutorial.gameObject };
+		bool menu = UIManager.instance.GetCurrentScreen() is MainMenuScreen;
+		int top = open.FindLastIndex(o => !menu || !besideMenu.Contains(o.name));
+		return top < 0 ? null : open.Skip(top).Select(o => o.gameObject).ToList();
+	}
+
+	static bool Covered(GameObject go, List<GameObject> uncovered)
+	{
+		if (uncovered == null)
+			return false;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (uncovered.Contains(t.gameObject))
+				return false;
+		return true;
 	}
 
 	public static string PathOf(GameObject go)
@@ -196,7 +227,8 @@ public static class Commands
 				o.WriteLine("  " + PathOf(go) + ": " + label.text.Replace("\r", "").Replace("\n", " | "));
 		}
 		o.WriteLine("controls:");
-		foreach (GameObject go in shown)
+		List<GameObject> uncovered = Uncovered();
+		foreach (GameObject go in shown.Where(g => !Covered(g, uncovered)))
 		{
 			string path = PathOf(go);
 			if (go.GetComponent<UIButton>() is UIButton b && b.isEnabled)

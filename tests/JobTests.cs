@@ -262,7 +262,7 @@ public class JobTests : GameTest
 		string blessed = Do("show");
 		Assert.Contains("Sub_MainGame_Popup/autoTitle/label: Blessing", blessed);
 		Assert.Contains(Player.currentEquipment, e => e.name == blessing);
-		Assert.Contains("_Action/label: Wait", Do("click Sub_MainGame_Popup/button", "wait 3", "show"));
+		Assert.Contains("_Action/label: Wait", Do("click MotionComicManager/buttonParent/buttonSkip", "click Sub_MainGame_Popup/button", "wait 3", "show"));
 	}
 
 	[Fact]
@@ -373,7 +373,10 @@ public class JobTests : GameTest
 	public void Job13_PauseStopsTheGameUntilContinuedOrQuit()
 	{
 		Begin(1);
-		Assert.Contains("overlays: Pause_Panel", Do("click HudScreen/pauseButton", "show"));
+		string paused = Do("click HudScreen/pauseButton", "show");
+		Assert.Contains("overlays: Pause_Panel", paused);
+		Assert.DoesNotContain("click HudScreen/", paused);
+		Assert.Contains("HudScreen/buttonsParent/buttonTable/00_Action/button is covered", Commands.Run("click HudScreen/buttonsParent/buttonTable/00_Action/button"));
 		Assert.Equal(0f, Time.timeScale);
 		string resumed = Do("click Pause_Panel/continueButton", "show");
 		Assert.Contains("tap InterfaceManager/cardObject", resumed);
