@@ -75,9 +75,9 @@ public class JobTests : GameTest
 		return card;
 	}
 
-	// A Normal game begun as a player begins one, tutorial off: Play, Start, roll, Start, comic skipped, region popup closed.
+	// A Normal warrior rolled as a player rolls one, tutorial off: Play, Start, roll, first stats kept.
 	// The seed fixes every roll from Start on; the deck begins with the cards given.
-	static void Begin(int seed, params CardBase[] first)
+	static void Roll(int seed, params CardBase[] first)
 	{
 		TutorialSystem.DisableTutorial();
 		Do("wait 3", "click Frontend_PC_Panel/newGameButton");
@@ -85,9 +85,21 @@ public class JobTests : GameTest
 		Do("click Sub_Play/startButton");
 		for (int i = 0; i < first.Length; i++)
 			Game.cards[i] = first[i];
-		Do("click " + Creation + "createCharacterObject/createCharacterButton", "click " + Creation + "statsSubScreen/firstStatsButton",
-			"click " + Creation + "startButton", "click Confirm_Overlay/buttonConfirm", "click MotionComicManager/buttonParent/buttonSkip",
+		Do("click " + Creation + "createCharacterObject/createCharacterButton", "click " + Creation + "statsSubScreen/firstStatsButton");
+	}
+
+	// The rolled warrior sent out: Start, comic skipped, region popup closed.
+	static void StartGame()
+	{
+		Do("click " + Creation + "startButton", "click Confirm_Overlay/buttonConfirm", "click MotionComicManager/buttonParent/buttonSkip",
 			"click Sub_MainGame_Popup/button");
+	}
+
+	// A Normal game begun as a player begins one.
+	static void Begin(int seed, params CardBase[] first)
+	{
+		Roll(seed, first);
+		StartGame();
 	}
 
 	// Fights on, chainsaw in hand, until no enemy is left or the game is over.
@@ -494,12 +506,8 @@ public class JobTests : GameTest
 	[Fact]
 	public void Job20_KeysConfirmFlipPressOpenTheInventoryAndPause()
 	{
-		TutorialSystem.DisableTutorial();
-		Do("wait 3", "click Frontend_PC_Panel/newGameButton");
-		UnityEngine.Random.InitState(1);
-		Do("click Sub_Play/startButton");
-		Game.cards[0] = Card("Card_Clearing");
-		Do("click " + Creation + "createCharacterObject/createCharacterButton", "click " + Creation + "statsSubScreen/firstStatsButton", "click " + Creation + "startButton");
+		Roll(1, Card("Card_Clearing"));
+		Do("click " + Creation + "startButton");
 		Assert.Contains("comic: Comic_1", Do("key Return", "show"));
 		Do("click MotionComicManager/buttonParent/buttonSkip", "click Sub_MainGame_Popup/button");
 		Assert.Contains("_Action/label: Continue", Do("wait 2", "key F", "wait 2", "show"));
@@ -514,12 +522,8 @@ public class JobTests : GameTest
 	[Fact]
 	public void Job21_EveryShownTextIsLocalised()
 	{
-		TutorialSystem.DisableTutorial();
-		string shown = Do("wait 3", "click Frontend_PC_Panel/settingsButton", "show", "click Frontend_PC_Panel/newGameButton");
-		UnityEngine.Random.InitState(1);
-		Do("click Sub_Play/startButton");
-		Game.cards[0] = Card("Enemy_Jaguar");
-		Do("click " + Creation + "createCharacterObject/createCharacterButton", "click " + Creation + "statsSubScreen/firstStatsButton");
+		string shown = Do("wait 3", "click Frontend_PC_Panel/settingsButton", "show");
+		Roll(1, Card("Enemy_Jaguar"));
 		// every category's list in character creation, and each item's info panel
 		foreach (string section in new[] { "HtH", "Gun", "Heavy", "Clothing", "Device" })
 		{
@@ -528,7 +532,7 @@ public class JobTests : GameTest
 				shown += list + Do("click " + item.Groups[1].Value, "show");
 			Do("click " + Creation + "invSubScreen/invBackButton");
 		}
-		Do("click " + Creation + "startButton", "click Confirm_Overlay/buttonConfirm", "click MotionComicManager/buttonParent/buttonSkip", "click Sub_MainGame_Popup/button");
+		StartGame();
 		shown += Flip() + Do("click HudScreen/buttonInventory", "show", "click Inventory_PC_Panel/buttonExit");
 		Act("Fight");
 		shown += Show();
