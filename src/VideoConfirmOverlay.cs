@@ -16,7 +16,8 @@ public class VideoConfirmOverlay : GameScreen
 		if (b)
 		{
 			countDownValue = 10;
-			InvokeRepeating("UpdateCountdown", 0.0f, 1.0f);
+			countdownLabel.text = countDownValue.ToString();
+			InvokeRepeating("UpdateCountdown", 1.0f, 1.0f);
 		}
 		else
 		{

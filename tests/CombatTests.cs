@@ -71,6 +71,20 @@ public class CombatTests : GameTest
 			Assert.Equal(1, Game.GetScore("EnemyKills"));
 	}
 
+	// Falling back from melee takes a Reflex roll: the loser is hit where he stands.
+	[Theory]
+	[InlineData(30, 7, 2, EEnemyPosition.Melee)]
+	[InlineData(7, 30, 0, EEnemyPosition.Ranged)]
+	public void FallingBackNeedsTheReflexRoll(int power, int reflex, int lost, EEnemyPosition position)
+	{
+		Fight(Foe(power));
+		Click(EGameAction.MoveMelee);
+		Player.reflexValue = reflex;
+		Click(EGameAction.MoveRanged);
+		Assert.Equal(wounds - lost, Player.wounds);
+		Assert.Equal(position, CombatManager.currentPosition);
+	}
+
 	[Theory]
 	[InlineData(2, "APVal='2'", 0, true)]   // armour pierced: no save is rolled
 	[InlineData(2, "", 5, false)]           // a 5 or 6 on any armour die saves, and wears the armour down

@@ -38,11 +38,31 @@ public class EventTests : GameTest
 	[InlineData("Player", "wounds", "GREATER_THAN_OR_EQUAL", "5", true)]
 	[InlineData("Player", "skill", "EQUALS", "Lore", true)]
 	[InlineData("Game", "gameTime", "LESS_THAN", "101", true)]
+	[InlineData("Game", "CurrentSubType", "EQUALS", "beast", true)]
 	public void EventConditionsCompareFieldsWithValues(string target, string field, string comp, string val, bool holds)
 	{
 		Player.wounds = 5;
 		Game.gameTime = 100;
+		Fight(Foe(7));
 		Event("<Conditions><Cond Target='" + target + "' Field='" + field + "' Comp='" + comp + "' Val='" + val + "'/></Conditions>" + Add("hthMod"));
+		Assert.Equal(holds ? 1 : 0, Player.hthMod);
+	}
+
+	// Comparisons grouped: AND needs all of them, OR any, NOT fails only when all hold; no comparison at all holds.
+	[Theory]
+	[InlineData("AND", "wounds=4 arpMod=0", true)]
+	[InlineData("AND", "wounds=5 arpMod=0", false)]
+	[InlineData("OR", "wounds=5 arpMod=0", true)]
+	[InlineData("NOT", "wounds=5", true)]
+	[InlineData("NOT", "wounds=5 arpMod=0", true)]
+	[InlineData("NOT", "wounds=4 arpMod=0", false)]
+	[InlineData("", "", true)]
+	public void ConditionGroupsCombineTheirComparisons(string op, string comparisons, bool holds)
+	{
+		Player.wounds = 4;
+		string group = string.Concat(comparisons.Split(' ', System.StringSplitOptions.RemoveEmptyEntries).Select(c => c.Split('='))
+			.Select(c => "<Cond Target='Player' Field='" + c[0] + "' Comp='EQUALS' Val='" + c[1] + "'/>"));
+		Event("<Conditions>" + (op == "" ? "" : "<Cond CombineOp='" + op + "'>" + group + "</Cond>") + "</Conditions>" + Add("hthMod"));
 		Assert.Equal(holds ? 1 : 0, Player.hthMod);
 	}
 
@@ -74,6 +94,14 @@ public class EventTests : GameTest
 		Player.wounds = 4;
 		CacheManager.Set("Kills", "4");
 		Event("<Conditions><Cond CombineOp='EQUALS'><Cond>" + operand + "</Cond>" + L(4) + "</Cond></Conditions>" + Add("hthMod"));
+		Assert.Equal(1, Player.hthMod);
+	}
+
+	[Fact]
+	public void FlagsCountAsNumbers()
+	{
+		Game.playerStealthed = true;
+		Event("<Conditions><Cond CombineOp='EQUALS'><Cond><FieldVal Target='Game' Field='playerStealthed' Op='GET'/></Cond>" + L(1) + "</Cond></Conditions>" + Add("hthMod"));
 		Assert.Equal(1, Player.hthMod);
 	}
 
@@ -150,5 +178,7 @@ public class EventTests : GameTest
 		Fight(Foe(5), lunatic, Foe(5));
 		Event("<Effects><Effect Target='Enemy[" + target + "]' Useage='" + useage + "' Position='" + position + "' Field='Power' Op='MINUS' Val='1'/></Effects>");
 		Assert.Equal(powers, string.Join(" ", CombatManager.combatList.Select(e => e.Power)));
+		if (useage == "first")
+			Assert.Equal(LocalisationManager.Text(target == "1" ? "Enemy_Lunatic" : "Enemy_Jaguar"), CacheManager.Get("Target"));
 	}
 }

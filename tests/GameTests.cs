@@ -49,6 +49,27 @@ public class GameTests : GameTest
 		Assert.All(Game.cards.Skip(Game.cardIndex + 1).Take(2), c => Assert.True(c is Enemy e && e.category == ECardCategory.level_1 && e.Power > 0));
 	}
 
+	[Fact]
+	public void SpawningWhatTheDeckCannotHoldAddsNothing()
+	{
+		NewGame();
+		Assert.Empty(Game.Spawn(typeof(Enemy), ECardCategory.guardian, "machine", null, 1));
+	}
+
+	// A plain card dealt twice is one object: the copy still to come is the one removed.
+	[Fact]
+	public void RemovingACardKeepsTheOnesPlayed()
+	{
+		NewGame();
+		CardBase clearing = Main.instance.allCards.Find(c => c.name == "Card_Clearing");
+		Game.cards[0] = Game.cards[3] = clearing;
+		Game.cardIndex = 1;
+		CardBase current = Game.cards[1];
+		Event("<Effects><Effect Target='Game' Field='RemoveCards[Card_Clearing]' Op='FUNCTION' Val='1'/></Effects>");
+		Assert.Same(clearing, Game.cards[0]);
+		Assert.Same(current, Game.cards[Game.cardIndex]);
+	}
+
 	[Theory]
 	[InlineData("<Type Name='Animal'/>", "beast", true)]
 	[InlineData("<Type Name='Ranged'/>", "beast", false)]

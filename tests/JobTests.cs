@@ -501,6 +501,13 @@ public class JobTests : GameTest
 		Assert.Equal(1f, StatsAndAchievements.instance.GetFloatStat("Stat_A_Make_Your_Time"));
 		Assert.Equal(1, StatsAndAchievements.instance.GetIntStat("Ending_OutOfTime"));
 		Assert.Equal(1, StatsAndAchievements.instance.GetIntStat("Stat_Endings_Seen"));
+
+		// progress is reported a step at a time, up to the step that completes it
+		string score = GooglePlayAchievementManager.GetID(Achievements.A_Score.ToString());
+		GooglePlayGames.PlayGamesPlatform.Instance.achievementSteps.TryGetValue(score, out int steps);
+		Game.SetAchievement(Achievements.A_Score, 5000, 10000);
+		Game.SetAchievement(Achievements.A_Score, 5000, 10000);
+		Assert.Equal(steps + 100, GooglePlayGames.PlayGamesPlatform.Instance.achievementSteps[score]);
 	}
 
 	[Fact]

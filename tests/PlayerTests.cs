@@ -32,6 +32,18 @@ public class PlayerTests : GameTest
 		Ended(over);
 	}
 
+	[Fact]
+	public void HealingAndDamageAtOnceAreBothApplied()
+	{
+		Player.wounds = 3;
+		int venom = Player.venom;
+		Player.woundsDelta = 1;
+		Player.venomDelta = -2;
+		Settle();
+		Assert.Equal(4, Player.wounds);
+		Assert.Equal(venom - 2, Player.venom);
+	}
+
 	// A game over shows the end screen and records the ending.
 	static void Ended(EGameOver over)
 	{

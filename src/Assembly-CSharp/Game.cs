@@ -603,17 +603,17 @@ public class Game : SaveDataBase, ITutorial
 				// Find all cards typeof
 				if(!string.IsNullOrEmpty(subType) && subType.ToLower() != "null")
 				{
-					card = allCards.FindAll(c => c.category == category && c.subType.ToLower() == subType.ToLower()).Randomise()[0];
+					card = allCards.FindAll(c => c.category == category && c.subType.ToLower() == subType.ToLower()).Randomise().FirstOrDefault();
 				}
 				else
 				{
-					card = allCards.FindAll(c => c.category == category).Randomise()[0];
+					card = allCards.FindAll(c => c.category == category).Randomise().FirstOrDefault();
 				}
 			}
 			else
 			{
 				// Find any cards
-				card = allCards.Randomise()[0];
+				card = allCards.Randomise().FirstOrDefault();
 			}
 
 			if(card != null)
@@ -998,12 +998,12 @@ public class Game : SaveDataBase, ITutorial
 		{
 			int cardsRemaining = GetCardRemaining();
 
-            int rand = UnityEngine.Random.Range(0, cardsRemaining);
+            int rand = UnityEngine.Random.Range(1, cardsRemaining + 1);
 
             if (cardsRemaining >= 1 && rand >= 0)
             {
                 // Make a copy of the card to avoid odd interactions with the original
-                cards[cardIndex] = (Enemy)Main.instance.allCards.Find(c => c.name.Equals(currentCard.name)).Copy();
+                currentCard = cards[cardIndex] = (Enemy)Main.instance.allCards.Find(c => c.name.Equals(currentCard.name)).Copy();
                 currentTimeSlice = ETimeSlice.Hide;
                 Shuffle(rand);
             }
@@ -1043,7 +1043,7 @@ public class Game : SaveDataBase, ITutorial
 				SetCardUsed(cardName, -1);
 				SetCategoryUsed(card.category.ToString(), -1);
 
-				cards.Remove(card);
+				cards.RemoveAt(i);
 
 				// Bring back into card list
 				if(i < cardIndex)
@@ -1227,7 +1227,7 @@ public class Game : SaveDataBase, ITutorial
 			}
 			else
 			{
-				LocalisationManager.Text("NoEquipment");
+				BufferManager.Add(new MessageCached(LocalisationManager.Text("NoEquipment")));
 			}
 		}
 		else if(type.ToLower() == "electrical")
@@ -1285,7 +1285,7 @@ public class Game : SaveDataBase, ITutorial
 			}
 			else
 			{
-				LocalisationManager.Text("NoEquipment");
+				BufferManager.Add(new MessageCached(LocalisationManager.Text("NoEquipment")));
 			}
 		}
 		else if(type.ToLower() == "electrical")

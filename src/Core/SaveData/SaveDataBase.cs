@@ -40,7 +40,7 @@ public class SaveDataBase
                     }
                 }
                 else {
-                    data += " " + fi.Name + ":" + fi.GetValue(this).ToString() + '\n';
+                    data += fi.Name + ":" + fi.GetValue(this) + '\n';
                 }
 			}
 		}
@@ -55,7 +55,7 @@ public class SaveDataBase
 
         //foreach line of data, find variable by name and set it
         foreach (string d in dataList) {
-            string[] dList = d.Split (':');
+            string[] dList = d.Split (new char[] { ':' }, 2);
 
             FieldInfo fi = type.GetField (dList [0], BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
 

@@ -30,8 +30,8 @@ public class EndScreen : GameScreen
 		{
 				EventDelegate.Remove(twitterButton.onClick, PostToTwitter);
 				EventDelegate.Remove(facebookButton.onClick, PostToFacebook);
-				EventDelegate.Add(restartButton.onClick, RestartGame);
-				EventDelegate.Add(closeButton.onClick, QuitGame);
+				EventDelegate.Remove(restartButton.onClick, RestartGame);
+				EventDelegate.Remove(closeButton.onClick, QuitGame);
 		}
 
 		public override void SetActive(bool b)

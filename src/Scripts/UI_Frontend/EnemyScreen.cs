@@ -21,7 +21,7 @@ public class EnemyScreen : GameScreen
 		
 		public override void RemoveEventDelegates()
 		{
-				base.AddEventDelegates();
+				base.RemoveEventDelegates();
 				EventDelegate.Remove(buttonSelect.onClick, OnConfirmClick);
 		}
 		

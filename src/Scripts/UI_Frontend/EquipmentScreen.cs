@@ -25,7 +25,7 @@ public class EquipmentScreen : GameScreen
 
         public override void Setup()
         {
-                base.Initialise();
+                base.Setup();
         }
 
         public override void Refresh()

@@ -405,7 +405,7 @@ public static class CombatManager
             }
         }
 
-        if (enemy.category == ECardCategory.darkness)
+        if (enemy.category == ECardCategory.darkness && !hitEnemy)
         {
             if (currentEquipment.name == "Equipment_Fist")
             {
@@ -538,7 +538,8 @@ public static class CombatManager
             }
         }
 
-        EvaluatePosition(currentPosition == EEnemyPosition.Melee ? EEnemyPosition.Ranged : EEnemyPosition.Melee);
+        if (success)
+            EvaluatePosition(currentPosition == EEnemyPosition.Melee ? EEnemyPosition.Ranged : EEnemyPosition.Melee);
 
         NewCombatRound();
     }

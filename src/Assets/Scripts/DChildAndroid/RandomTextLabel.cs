@@ -36,7 +36,7 @@ public class RandomTextLabel : MonoBehaviour {
 
 			changed = true;
 
-			characters[Mathf.FloorToInt(Random.value * length)] = possibleLetters[Mathf.FloorToInt(Random.value * possibleLetters.Length)];
+			characters[Random.Range(0, length)] = possibleLetters[Random.Range(0, possibleLetters.Length)];
 			if (changeFrequency == 0)
 				break;
 		}

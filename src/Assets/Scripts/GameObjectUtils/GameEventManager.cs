@@ -204,7 +204,7 @@ public static class GameEventManager
 				if(pc.parameterConditions !=null){
 					subResult =(bool)CheckParameters(pc.parameterConditions,ob,pc.combinationOperation);
 				}
-				else if(parentOperation ==  ParameterCondition.ECombinationOp.NONE){
+				else{
 					subResult = ResolveCondition(pc,ob);
 				}
 
@@ -216,7 +216,7 @@ public static class GameEventManager
 				}
 				
 			}
-			bool output = results[0];
+			bool output = results.Count == 0 || results[0];
 			for(int i= 1; i< results.Count;i++){
 				if(parentOperation == ParameterCondition.ECombinationOp.AND || parentOperation == ParameterCondition.ECombinationOp.NONE){
 					output = output && results[i];
@@ -225,10 +225,10 @@ public static class GameEventManager
 					output = output || results[i];
 				}
 				else if(parentOperation == ParameterCondition.ECombinationOp.NOT){
-					output = !results[i];
+					output = output && results[i];
 				}
 			}
-			result = output;
+			result = parentOperation == ParameterCondition.ECombinationOp.NOT ? !output : output;
 		}
 		return result;
 
@@ -283,6 +283,18 @@ public static class GameEventManager
 			targetValType = (System.Type) classData[0];
 		}
 
+		if(targetValType == typeof(Player)){
+			ob = Player.current;
+		}
+		else if(targetValType == typeof(CardBase)){
+			ob = Game.current.GetGameCard();
+		}
+		else if(targetValType == typeof(Game)){
+			ob = Game.current;
+		}
+		else if(targetValType == typeof(PlayerEquipment)){
+			ob = Game.current.currentEquipment;
+		}
 		if(cond.fieldInfo == null){
 			if(cond.propInfo == null){
 				Debug.LogError("CONDITION: " + ob + " does not have field named: " + cond.fieldName);
@@ -295,24 +307,13 @@ public static class GameEventManager
 
 		}
 		else{
-			if(targetValType == typeof(Player)){
-				ob = Player.current;
-			}
-			else if(targetValType == typeof(CardBase)){
-				ob = Game.current.GetGameCard();
-			}
-			else if(targetValType == typeof(Game)){
-				ob = Game.current;
-			}
-			else if(targetValType == typeof(PlayerEquipment)){
-				ob = Game.current.currentEquipment;
-			}
 			targetValType = cond.fieldInfo.FieldType;
 			targetField =  cond.fieldInfo.GetValue(ob);
 		}
 	
 			if(targetField ==  null){
 				Debug.LogError("field: " + cond.fieldName + " on "  + ob + " is null");
+				return false;
 			}
 			else{
 				IComparable targetFieldComparable =  targetField as IComparable;
@@ -554,7 +555,8 @@ public static class GameEventManager
 					}
 				}
 				else if (effect.useage == ETargetUseage.first){
-					within.Add(CombatManager.combatList[index]);
+					ob = CombatManager.combatList[index];
+					within[0] = ob;
 				}
 			}
 			else{
@@ -798,21 +800,19 @@ public static class GameEventManager
 	if(fieldItem == null){
 		
 		Debug.LogError("Comparison field value for "+field.fieldName +" on " + ob + " is null");
+		return null;
 	}
 	if(field.op == ParameterEffect.EOperator.SET){
 		Debug.LogError("Cannot use SET on a comparison field: "+field.fieldName);
 		return null;
 	}
-	if(field.val == null){
-		field.val =  fieldItem.ToString();
-	}
-	return ApplyOperation(fieldItem,field.op,field.val,outputType);
+	return ApplyOperation(fieldItem,field.op,field.val ?? fieldItem,outputType);
 	}
 		
 	static object ApplyOperation(object startVal,ParameterEffect.EOperator op,object changeVal,Type outputFieldType){
 		if(outputFieldType == typeof(int)){
 			int change = (int)Convert.ChangeType(changeVal,typeof(int));
-			int field = (int)startVal;
+			int field = Convert.ToInt32(startVal);
 			switch(op){
 				case ParameterEffect.EOperator.DIVIDED_BY:{
 					field =field/ change;

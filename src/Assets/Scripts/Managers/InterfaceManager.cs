@@ -662,7 +662,7 @@ public class InterfaceManager : MonoBehaviour
 
 	public void UpdateCardToID(int id)
 	{
-		if (id > 0 && id < CombatManager.combatList.Count)
+		if (id >= 0 && id < CombatManager.combatList.Count)
 			cardObject.UpdateStats (CombatManager.combatList [id]);
 	}
 

@@ -29,7 +29,10 @@ public class InventorySlotSubScreen : GameSubScreen
 		base.SetActive(b);
 
 		if (b && gameObject.activeInHierarchy)
+		{
+			StopAllCoroutines();
 			StartCoroutine(CoSetEquipment());
+		}
 	}
 
 	protected virtual void OnEquipmentClicked(PlayerEquipment pe)
@@ -68,7 +71,10 @@ public class InventorySlotSubScreen : GameSubScreen
 		pointsRemaining = points;
 
 		if (gameObject.activeInHierarchy)
+		{
+			StopAllCoroutines();
 			StartCoroutine(CoSetEquipment());
+		}
 	}
 
 	protected virtual IEnumerator CoSetEquipment()

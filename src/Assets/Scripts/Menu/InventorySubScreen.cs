@@ -28,6 +28,7 @@ public class InventorySubScreen : GameSubScreen
 
 		if (b)
 		{
+			StopAllCoroutines();
 			if (isHidden)
 				StartCoroutine(CoSetEquipmentHidden());
 			else
@@ -73,6 +74,7 @@ public class InventorySubScreen : GameSubScreen
 
 		if (gameObject.activeInHierarchy)
 		{
+			StopAllCoroutines();
 			if (isHidden)
 				StartCoroutine(CoSetEquipmentHidden());
 			else

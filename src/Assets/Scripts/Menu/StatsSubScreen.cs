@@ -24,7 +24,7 @@ public class StatsSubScreen : GameSubScreen
 		rangedLabel.text = p.marksmanshipValue.ToString();
 		reflexLabel.text = p.reflexValue.ToString();
 
-		skillTooltip.LocalisationTag = "TT_Skill_" + Player.current.skill.ToString();
+		skillTooltip.LocalisationTag = "TT_Skill_" + p.skill.ToString();
 		skillAuto.SetTag("Skill_" + p.skill.ToString(), true);
 		skillSprite.spriteName = "Skill_Icon_" + p.skill.ToString();
 	}

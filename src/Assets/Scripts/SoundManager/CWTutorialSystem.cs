@@ -155,6 +155,7 @@ namespace BravoVel
 				}
 				currentModule.Complete = 1;
 				PlayerPrefs.SetInt(currentModule.Name,currentModule.Complete);
+				currentModuleName = string.Empty;
 				Refresh();
 				TutorialModuleObject currentModuleObject=null;
 				currentModuleObject = tutorialMobileModuleObjects.SingleOrDefault(x => x.moduleName == currentModule.Name);
@@ -173,7 +174,6 @@ namespace BravoVel
 				else{
 					Debug.LogError("Could not find module :" + currentModule.Name + " to disable");
 				}
-				currentModuleName = string.Empty;
 				foreach (ITutorial tut in tutorialInterfaces)
 				{
 					tut.OnTutorialComplete(currentModule);

@@ -112,6 +112,7 @@ namespace BravoVel
 			else
 			{
 				Debug.LogError("Could not load XML:Data/Tutorials/ TutorialXMLData");
+				return;
 			}
 			//TroubleShoot value above may be false , reset by debugging here , as well as modules
 			if (DevelopmentMode)

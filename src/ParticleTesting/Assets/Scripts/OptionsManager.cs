@@ -61,7 +61,7 @@ public class COptionsManager : MonoBehaviour {
 			Debug.Log(ex.Message);
 		}
 
-		if(asset && !file){
+		if(asset || file){
 			videoSettings.windowWidth = Mathf.Max(videoSettings.windowWidth, 800);
 			videoSettings.windowHeight = Mathf.Max(videoSettings.windowHeight, 600);
 			Resolution[] resolutions = Screen.resolutions;
@@ -69,10 +69,10 @@ public class COptionsManager : MonoBehaviour {
 			bool correctH = false;
 			foreach (Resolution res in resolutions)
 			{
-				if(videoSettings.windowWidth == res.width){
+				if(videoSettings.windowWidth == res.width && videoSettings.windowHeight == res.height){
 					correctW = true; // if this is true then a valid width was saved
 				}
-				if(videoSettings.windowHeight == res.height){
+				if(videoSettings.windowWidth == res.width && videoSettings.windowHeight == res.height){
 					correctH = true; // if this is true then a valid height was saved
 				}
 			}

@@ -353,7 +353,7 @@ public class HudScreen : GameScreen
 			List<PlayerEquipment> currentBlessings = Player.current.currentEquipment.FindAll((PlayerEquipment e) => { return e.category == EEquipmentCategory.Blessing; } );
 			if(currentBlessings.Count == 0)
 			{
-				if(oldBlessings == -1)
+				if(oldBlessings != 0)
 					SetBlessing(null);
 			}
 			else

@@ -456,10 +456,11 @@ public class Player : SaveDataBase
 			if (woundsDelta > 0) DeltaWounds(woundsDelta);
 			if (venomDelta > 0) DeltaVenom(venomDelta);
 			if (radiationDelta > 0) DeltaRadiation(radiationDelta);
-			venomDelta = radiationDelta = woundsDelta = 0;
+			venomDelta = Mathf.Min(venomDelta, 0); radiationDelta = Mathf.Min(radiationDelta, 0); woundsDelta = Mathf.Min(woundsDelta, 0);
+			tmpV = Mathf.Min(tmpV, 0); tmpR = Mathf.Min(tmpR, 0); tmpW = Mathf.Min(tmpW, 0);
 		}
 
-		else if (venomDelta < 0 || radiationDelta < 0 || woundsDelta < 0)
+		if (venomDelta < 0 || radiationDelta < 0 || woundsDelta < 0)
 		{
 			var enemy = Game.current.GetGameCard();
 

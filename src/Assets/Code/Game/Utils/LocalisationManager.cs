@@ -82,8 +82,8 @@ public static class LocalisationManager
             else if (resultComp == EResultComp.LESS_THAN)
             {
                 symbol = "<";
-                minIterate = totalItems;
-                maxIterate = totalPlayers - 1;
+                minIterate = totalItems + 1;
+                maxIterate = totalPlayers;
             }
             else if (resultComp == EResultComp.GREATER_THAN)
             {

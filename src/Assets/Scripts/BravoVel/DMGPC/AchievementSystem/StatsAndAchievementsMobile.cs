@@ -91,7 +91,8 @@ namespace BravoVel
 		public override void IncrementAchievementStat(string achievementStatName, string achievementName, int amount, int target, bool manualUpdate=false)
 		{
 			float percent = (float)amount/target * 100f;
-			double old = GetFloatStat(achievementStatName) + percent;
+			double before = GetFloatStat(achievementStatName);
+			double old = before + percent;
 			old = Mathf.Clamp((float)old,0,100);
 			Debug.Log(achievementName + " " + percent + " to " + old + " percent");
 			SetFloatStat(achievementStatName, (float)old);
@@ -111,6 +112,7 @@ namespace BravoVel
 				achievement.id = achievementName;
 			}
 
+			before = Math.Max(before, achievement.percentCompleted);
 			if (achievement.percentCompleted < old)
 			{
 				achievement.percentCompleted = old;
@@ -118,14 +120,14 @@ namespace BravoVel
 				SetFloatStat(achievementStatName, (float)achievement.percentCompleted);
 			}
 
-			if (achievement.percentCompleted >= 100)
+			if (before >= 100)
 			{
 				return;
 			}
 
 			// Report progress
 			Debug.Log("Trying to Increment achievement " + achievementName + " "  + percent + " to " + old + " percent");
-			GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementName, (int)achievement.percentCompleted, (bool success) => {
+			GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementName, (int)achievement.percentCompleted - (int)before, (bool success) => {
 				// handle success or failure
 				if (success)
 				{
