@@ -71,8 +71,6 @@ public class COptionsManager : MonoBehaviour {
 			{
 				if(videoSettings.windowWidth == res.width && videoSettings.windowHeight == res.height){
 					correctW = true; // if this is true then a valid width was saved
-				}
-				if(videoSettings.windowWidth == res.width && videoSettings.windowHeight == res.height){
 					correctH = true; // if this is true then a valid height was saved
 				}
 			}
