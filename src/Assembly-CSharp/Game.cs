@@ -580,12 +580,12 @@ public class Game : SaveDataBase, ITutorial
 
 	public List<CardBase> Spawn(Type type, ECardCategory category, string subType, string name, int amount)
 	{
-		List<CardBase> allCards = new List<CardBase>();
+		List<CardBase> eligibleCards = new List<CardBase>();
 		List<CardBase> spawnedCards = new List<CardBase>();
 
 		for(int i = 0; i < amount; i++)
 		{
-			allCards = Main.instance.allCards.FindAll(c => 
+			eligibleCards = Main.instance.allCards.FindAll(c => 
 				GetGlobalUsed(c.name) < c.globalMaxUses &&
 				(c.deckWeighting.Exists(d => d.name == decks[deckIndex].name)  && 
 					GetCardUsed(c.name) < c.deckWeighting.Find(d => d.name == decks[deckIndex].name).maxUses)
@@ -596,24 +596,24 @@ public class Game : SaveDataBase, ITutorial
 			if(!string.IsNullOrEmpty(name) && name.ToLower() != "null")
 			{
 				// Find specific card
-				card = allCards.Find(c => c.name.ToLower() == name.ToLower());
+				card = eligibleCards.Find(c => c.name.ToLower() == name.ToLower());
 			}
 			else if(category != ECardCategory.all)
 			{
 				// Find all cards typeof
 				if(!string.IsNullOrEmpty(subType) && subType.ToLower() != "null")
 				{
-					card = allCards.FindAll(c => c.category == category && c.subType.ToLower() == subType.ToLower()).Randomise().FirstOrDefault();
+					card = eligibleCards.FindAll(c => c.category == category && c.subType.ToLower() == subType.ToLower()).Randomise().FirstOrDefault();
 				}
 				else
 				{
-					card = allCards.FindAll(c => c.category == category).Randomise().FirstOrDefault();
+					card = eligibleCards.FindAll(c => c.category == category).Randomise().FirstOrDefault();
 				}
 			}
 			else
 			{
 				// Find any cards
-				card = allCards.Randomise().FirstOrDefault();
+				card = eligibleCards.Randomise().FirstOrDefault();
 			}
 
 			if(card != null)
@@ -1422,14 +1422,14 @@ public class Game : SaveDataBase, ITutorial
 			{
 				ECardCategory category = (ECardCategory)Enum.Parse(typeof(ECardCategory), enemyData[0].ToString());
 
-				string type = null;
+				string subType = null;
 				string name = null;
 				if(enemyData.Length > 1)
 				{
-					type = enemyData[1].ToString();
-					if(type.ToLower() == "null")
+					subType = enemyData[1].ToString();
+					if(subType.ToLower() == "null")
 					{
-						type = string.Empty;
+						subType = string.Empty;
 					}
 
 					if(enemyData.Length > 2)
@@ -1438,7 +1438,7 @@ public class Game : SaveDataBase, ITutorial
 					}
 				}
 
-				spawnedEnemies = Spawn(typeof(Enemy), category, type, name, amount).Cast<Enemy>().ToList();
+				spawnedEnemies = Spawn(typeof(Enemy), category, subType, name, amount).Cast<Enemy>().ToList();
 				CacheManager.Set("Value", spawnedEnemies.Count.ToString());
 				BufferManager.Add(new MessageCached(LocalisationManager.Text("AddEnemies")));
 
@@ -1577,7 +1577,7 @@ public class Game : SaveDataBase, ITutorial
 	#region Equipment
 	public bool EvaluatePassiveEquipment(EEquipmentType type, EEquipmentUseage useage, CardBase card)
 	{
-		ECardCategory cardType = card.category;
+		ECardCategory cardCategory = card.category;
 		List<EnemyType> cardTypes = null;
 		string cardSubType = card.subType;
 		if(card is Enemy)
@@ -1591,7 +1591,7 @@ public class Game : SaveDataBase, ITutorial
 			if(null != eq.equipmentData.eventUses.Find(ev => ev.state == EEquipmentState.passive &&
 				(ev.type == type || type == EEquipmentType.all || ev.type == EEquipmentType.all) &&
 				(ev.useage == useage || useage == EEquipmentUseage.all || ev.useage == EEquipmentUseage.all) &&
-				(ev.target == cardType || cardType == ECardCategory.all || ev.target == ECardCategory.all) &&
+				(ev.target == cardCategory || cardCategory == ECardCategory.all || ev.target == ECardCategory.all) &&
 				(cardTypes == null || cardTypes.Any(t => t.name.Equals(ev.enemyType)) || ev.enemyType == EEnemyType.All) &&
 				(string.IsNullOrEmpty(ev.subType) || ev.subType == cardSubType)
 			))
@@ -1611,7 +1611,7 @@ public class Game : SaveDataBase, ITutorial
 
 	public void EvaluateEquipment(PlayerEquipment eq, EEquipmentState state, EEquipmentType type, EEquipmentUseage useage, CardBase card)
 	{
-		ECardCategory cardType = card.category;
+		ECardCategory cardCategory = card.category;
 		List<EnemyType> cardTypes = null;
 		string cardSubType = card.subType;
 		if(card is Enemy)
@@ -1622,7 +1622,7 @@ public class Game : SaveDataBase, ITutorial
 		// Evaluate equipment
 		for(int i = 0; i < eq.equipmentData.eventUses.Count; i ++)
 		{
-			GameEventManager.Evaluate(eq.equipmentData.eventUses[i], state, type, useage, cardType, cardTypes, cardSubType);
+			GameEventManager.Evaluate(eq.equipmentData.eventUses[i], state, type, useage, cardCategory, cardTypes, cardSubType);
 		}
 	}
 
@@ -1793,16 +1793,16 @@ public class Game : SaveDataBase, ITutorial
 		updateTimeSlice = false;
 		templeEvaluated = false;
 
-		GameEvent preFlip = null;
+		GameEvent cardEvent = null;
 
 		EEquipmentUseage equipmentUseage = EEquipmentUseage.none;
 
-		ETimeSlice preDebug = currentTimeSlice;
+		ETimeSlice previousTimeSlice = currentTimeSlice;
 
 		switch(currentTimeSlice)
 		{
 			case ETimeSlice.PostCard:
-				preFlip = currentCard.eventPreFlip;
+				cardEvent = currentCard.eventPreFlip;
 				currentTimeSlice = ETimeSlice.PreFlip;					
 				SaveCreate();
 			break;
@@ -1810,7 +1810,7 @@ public class Game : SaveDataBase, ITutorial
 				currentTimeSlice = ETimeSlice.PostCard;
 			break;
 			case ETimeSlice.PreFlip:
-				preFlip = currentCard.eventFlip;
+				cardEvent = currentCard.eventFlip;
 				if(currentCard.category == ECardCategory.trap)
 				{
 					currentTimeSlice = ETimeSlice.Trap;
@@ -1878,9 +1878,9 @@ public class Game : SaveDataBase, ITutorial
 			ReduceGameTime(1);
 		}
 
-		if(preFlip != null)
+		if(cardEvent != null)
 		{
-			GameEventManager.Evaluate(preFlip);
+			GameEventManager.Evaluate(cardEvent);
 		}
 
 		switch(currentTimeSlice)
@@ -1905,7 +1905,7 @@ public class Game : SaveDataBase, ITutorial
 			EvaluatePassiveEquipment(EEquipmentType.blessing, equipmentUseage, GetGameCard());
 		}
 
-		Debug.Log("TimeSlice: " + preDebug + " -> " + currentTimeSlice);
+		Debug.Log("TimeSlice: " + previousTimeSlice + " -> " + currentTimeSlice);
 	}
 
 	public void EndTimeSlice()
@@ -2268,8 +2268,7 @@ public class Game : SaveDataBase, ITutorial
 
 	public static void SaveCreate()
 	{
-		Game game = current;
-		saveStateGame = JsonWrapper.Deserialise<Game>(JsonWrapper.Serialise(game));
+		saveStateGame = JsonWrapper.Deserialise<Game>(JsonWrapper.Serialise(current));
 		saveStatePlayer = JsonWrapper.Deserialise<Player>(JsonWrapper.Serialise(Player.current));
 	}
 
@@ -2329,9 +2328,7 @@ public class Game : SaveDataBase, ITutorial
 			return null;
 		}
 
-	    SaveMeta save = JsonWrapper.Deserialise<SaveMeta>(jsonData);
-
-		return save;
+		return JsonWrapper.Deserialise<SaveMeta>(jsonData);
 	}
 
 	public static void DeleteGame(string saveName)
