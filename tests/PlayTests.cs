@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 
-// One test per job of DESIGN.md, played as the host plays it: its commands on its scene, results read where the player sees them.
-public class JobTests : GameTest
+// One test for each thing a player does, played as the host plays it: its commands on its scene, results read where the player sees them.
+public class PlayTests : GameTest
 {
 	const string Creation = "CharacterCreation_PC_Panel/";
 
@@ -139,7 +139,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job01_StartShowsSplashThenMainMenuWithMusic()
+	public void StartShowsSplashThenMainMenuWithMusic()
 	{
 		Assert.Contains("screen: Splash", Show());
 		string menu = Do("wait 3", "show");
@@ -149,7 +149,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job02_NewGameStartsAtTheChosenDifficultyAndRemembersIt()
+	public void NewGameStartsAtTheChosenDifficultyAndRemembersIt()
 	{
 		Game before = Game;
 		Player player = Player;
@@ -165,7 +165,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job03_CharacterCreationRollsAndEquipsAWarriorWithinHisPoints()
+	public void CharacterCreationRollsAndEquipsAWarriorWithinHisPoints()
 	{
 		TutorialSystem.DisableTutorial();
 		UnityEngine.Random.InitState(3);
@@ -197,7 +197,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job04_CardsAreFlippedAndPlayedAgainstTheClock()
+	public void CardsAreFlippedAndPlayedAgainstTheClock()
 	{
 		Begin(1, Card("Card_Clearing"));
 		string back = Show();
@@ -215,7 +215,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job05_CombatAgainstSeveralEnemiesChosenOneAtATime()
+	public void CombatAgainstSeveralEnemiesChosenOneAtATime()
 	{
 		Begin(1, Card("Enemy_Mercenary"));
 		Flip();
@@ -236,7 +236,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job06_TrapsAreEnteredWithAReflexRollOrSkipped()
+	public void TrapsAreEnteredWithAReflexRollOrSkipped()
 	{
 		Begin(1, Card("Trap_Pit"), Card("Trap_Pit"));
 		PlayerEquipment hook = Give("Equipment_GrapplingHook");
@@ -258,7 +258,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job07_TempleGuardianGivesABlessingThatLoreForetells()
+	public void TempleGuardianGivesABlessingThatLoreForetells()
 	{
 		Begin(13, Card("Card_Temple"));
 		Assert.Equal(EPlayerSkill.Lore, Player.skill);
@@ -278,7 +278,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job08_AirDropRefillsTheLanceAndGivesUpgradesWithinPoints()
+	public void AirDropRefillsTheLanceAndGivesUpgradesWithinPoints()
 	{
 		Begin(3, Card("Card_AirDrop"));
 		PlayerEquipment lance = Player.currentEquipment.Find(e => e.name == "Equipment_LaserLance");
@@ -302,7 +302,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job09_ItemsAndBlessingsAreUsedInPlay()
+	public void ItemsAndBlessingsAreUsedInPlay()
 	{
 		Begin(1);
 		PlayerEquipment kit = Give("Equipment_Medikit"), time = Game.allBlessings.Find(b => b.name == "Blessing_Time");
@@ -322,7 +322,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job10_InventoryScreenShowsEquipmentAndStatsInPlay()
+	public void InventoryScreenShowsEquipmentAndStatsInPlay()
 	{
 		Begin(1);
 		string inventory = Do("click HudScreen/buttonInventory", "show");
@@ -335,7 +335,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job11_BeatingTheGuardianLeadsToTheNextDeck()
+	public void BeatingTheGuardianLeadsToTheNextDeck()
 	{
 		Begin(1, Card("Enemy_JaguarMatriarch"));
 		Game.cards.RemoveRange(1, Game.cards.Count - 1);
@@ -356,7 +356,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job12_WinningShowsTheEndScreenAndUnlocksEquipment()
+	public void WinningShowsTheEndScreenAndUnlocksEquipment()
 	{
 		Begin(1, Card("Enemy_Darkness"));
 		Flip();
@@ -382,7 +382,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job13_PauseStopsTheGameUntilContinuedOrQuit()
+	public void PauseStopsTheGameUntilContinuedOrQuit()
 	{
 		Begin(1);
 		string paused = Do("click HudScreen/pauseButton", "show");
@@ -399,7 +399,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job14_SaveToASlotOverwritesWithConfirmAndDeletes()
+	public void SaveToASlotOverwritesWithConfirmAndDeletes()
 	{
 		const string slot = "Sub_Save/table/prefabSaveButton(Clone)#2";
 		Begin(1);
@@ -419,7 +419,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job15_LoadFromASlotResumesTheSavedGame()
+	public void LoadFromASlotResumesTheSavedGame()
 	{
 		Begin(1, Card("Card_Clearing"));
 		Flip();
@@ -438,7 +438,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job16_SettingsAreAppliedAndKeptAcrossRuns()
+	public void SettingsAreAppliedAndKeptAcrossRuns()
 	{
 		const string s = "Sub_Settings/";
 		Do("wait 3", "click Frontend_PC_Panel/settingsButton", "slide " + s + "musicVolume 0.5", "slide " + s + "sfxVolume 0.25",
@@ -459,7 +459,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job17_ExtrasShowCreditsSocialLinksAndCinematics()
+	public void ExtrasShowCreditsSocialLinksAndCinematics()
 	{
 		Do("wait 3", "click Frontend_PC_Panel/extrasButton");
 		GameObject credits = ((CreditsOverlay)UIManager.instance.GetOverlay("Sub_Credits")).mpCreditParent;
@@ -472,7 +472,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job18_TutorialPopupsAdvanceWithOkAndSkipTurnsThemOffForGood()
+	public void TutorialPopupsAdvanceWithOkAndSkipTurnsThemOffForGood()
 	{
 		const string title = "Sub_Tutorial_Mobile/titleLabel: (.*)\n";
 		string first = Do("wait 3", "click Frontend_PC_Panel/newGameButton", "click Sub_Play/startButton", "show");
@@ -490,7 +490,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job19_AchievementsAndStatsAreKeptForTheEndingReached()
+	public void AchievementsAndStatsAreKeptForTheEndingReached()
 	{
 		Begin(1);
 		Game.gameTime = 1;
@@ -511,7 +511,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job20_KeysConfirmFlipPressOpenTheInventoryAndPause()
+	public void KeysConfirmFlipPressOpenTheInventoryAndPause()
 	{
 		Roll(1, Card("Card_Clearing"));
 		Do("click " + Creation + "startButton");
@@ -527,7 +527,7 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
-	public void Job21_EveryShownTextIsLocalised()
+	public void EveryShownTextIsLocalised()
 	{
 		string shown = Do("wait 3", "click Frontend_PC_Panel/settingsButton", "show");
 		Roll(1, Card("Enemy_Jaguar"));
