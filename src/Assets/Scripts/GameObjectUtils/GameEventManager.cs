@@ -105,7 +105,7 @@ public static class GameEventManager
 
 	private static  object CheckParameters(ParameterCondition[] conditions, object ob
 		,ParameterCondition.ECombinationOp parentOperation = ParameterCondition.ECombinationOp.NONE){
-		object result = (object) true;
+		object result = true;
 		if(parentOperation == ParameterCondition.ECombinationOp.GREATER_THAN){
 			if(conditions.Length!=2){
 				Debug.LogError("CheckParameters had a GREATER_THAN with " + conditions.Length +" conditions, needs exactly 2");
@@ -351,13 +351,13 @@ public static class GameEventManager
 							actionResult = targetFieldComparable.CompareTo(targetCondition)<0;
 							break;
 						case(ParameterCondition.EComparison.LESS_THAN_OR_EQUAL):
-							actionResult = targetFieldComparable.CompareTo(targetCondition)is  int ? (int)targetFieldComparable.CompareTo(targetCondition)<=0:false;
+							actionResult = targetFieldComparable.CompareTo(targetCondition)<=0;
 							break;
 						case(ParameterCondition.EComparison.GREATER_THAN):
 							actionResult = targetFieldComparable.CompareTo(targetCondition)>0;
 							break;
 						case(ParameterCondition.EComparison.GREATER_THAN_OR_EQUAL):
-							actionResult = targetFieldComparable.CompareTo(targetCondition)is  int ? (int)targetFieldComparable.CompareTo(targetCondition)>=0:false;
+							actionResult = targetFieldComparable.CompareTo(targetCondition)>=0;
 							break;
 						default:
 							Debug.LogError("effect on " +ob+" field: "+cond.fieldName + ": Unsupported comparison: " + cond.comparison);
@@ -394,8 +394,8 @@ public static class GameEventManager
 
 	}
 	
-	static object[] GetClassMethodParams(string className, string methodParams =""){
-		methodParams = methodParams.Replace(" ",string.Empty);
+	static object[] GetClassMethodParams(string className, string memberSpec =""){
+		memberSpec = memberSpec.Replace(" ",string.Empty);
 		string[] splitParam = className.Split(new char[] { '[',']' });
 		Type classType = Type.GetType(splitParam[0]);
 		object template = null;
@@ -404,19 +404,19 @@ public static class GameEventManager
 		}
 		object methodName= new object();
 		object[] methodParamArray =null;
-		string[] methodMethodParamVal = methodParams.Split(new char[] { '[',']' });
-		if(methodMethodParamVal.Length>1){
-			methodName = methodMethodParamVal[0];
-			string[] split = methodMethodParamVal[1].Split(new char[] { ','});
+		string[] memberNameParts = memberSpec.Split(new char[] { '[',']' });
+		if(memberNameParts.Length>1){
+			methodName = memberNameParts[0];
+			string[] split = memberNameParts[1].Split(new char[] { ','});
 			if(split.Length>1){
 				methodParamArray = split;
 			}
 			else{
-				 methodParamArray = new object[]{methodMethodParamVal[1]};
+				 methodParamArray = new object[]{memberNameParts[1]};
 			}
 		}
 		else{
-			methodName = methodParams;
+			methodName = memberSpec;
 		}
 		return new object[]{classType, methodName, methodParamArray, template};
 	}
@@ -454,7 +454,7 @@ public static class GameEventManager
 				targetObType = (System.Type)data[0];
 			}
 			if(data[3]!=null){
-				targetParam = (object)data[3];
+				targetParam = data[3];
 			}
 		}
 		else if(!string.IsNullOrEmpty(effect.target) && !string.IsNullOrEmpty(effect.fieldName)){ 
@@ -593,13 +593,13 @@ public static class GameEventManager
 			object val = effect.val;
 		
 			if(effect.field != null){
-				val = (object) GetOtherField(effect.field,ob,outputType);
+				val = GetOtherField(effect.field,ob,outputType);
 			}
 			else if (effect.random !=null){
-				val = (object) GetRandom(effect.random);
+				val = GetRandom(effect.random);
 			}
 			else if (effect.dice !=null){
-				val = (object)GetDice(effect.dice);
+				val = GetDice(effect.dice);
 			}
 			else if (effect.cached !=null){
 				val = GetCached(effect.cached);
@@ -701,10 +701,10 @@ public static class GameEventManager
 		else if(effect.op == ParameterEffect.EOperator.PLUS){
 			
 			if(effect.random != null){
-				val =(object) GetRandom(effect.random);
+				val = GetRandom(effect.random);
 			}
 			else if (effect.dice !=null){
-				val = (object) GetDice(effect.dice);
+				val = GetDice(effect.dice);
 			}
 			else if (effect.cached !=null){
 				val = GetCached(effect.cached);

@@ -185,9 +185,9 @@ public class InterfaceManager : MonoBehaviour
 					Main.instance.ChangeMusic();
 				}
 
-				Equipment temp = game.currentBlessing.equipmentData;
+				Equipment blessing = game.currentBlessing.equipmentData;
 
-				overlay.SetOverlaySprite("UI_Overlay_Blessing_Title", temp.description.localisedText[0].text, temp.image + "_Large", "Blessing");
+				overlay.SetOverlaySprite("UI_Overlay_Blessing_Title", blessing.description.localisedText[0].text, blessing.image + "_Large", "Blessing");
 				overlay.ResetInterface = true;
 				break;
 

@@ -67,8 +67,8 @@ public static class LocalisationManager
     {
         string data = "Game_Action_" + gameAction.ToString();
         if (actionState != EActionState.None) data += "_" + actionState.ToString();
-        int totalItems = int.Parse(CacheManager.Get("playerTotal"));
-        int totalPlayers = 36;
+        int playerTotal = int.Parse(CacheManager.Get("playerTotal"));
+        int maxTotal = 36;
         int minIterate = 0, maxIterate = 0, exclude = -1;
         if (actionState == EActionState.Result && resultComp != EResultComp.NONE)
         {
@@ -76,39 +76,39 @@ public static class LocalisationManager
             if (resultComp == EResultComp.EQUALS)
             {
                 symbol = "=";
-                minIterate = totalItems;
-                maxIterate = totalItems;
+                minIterate = playerTotal;
+                maxIterate = playerTotal;
             }
             else if (resultComp == EResultComp.LESS_THAN)
             {
                 symbol = "<";
-                minIterate = totalItems + 1;
-                maxIterate = totalPlayers;
+                minIterate = playerTotal + 1;
+                maxIterate = maxTotal;
             }
             else if (resultComp == EResultComp.GREATER_THAN)
             {
                 symbol = ">";
                 minIterate = 1;
-                maxIterate = totalItems - 1;
+                maxIterate = playerTotal - 1;
             }
             else if (resultComp == EResultComp.LESS_THAN_OR_EQUAL)
             {
                 symbol = "<=";
-                minIterate = totalItems;
-                maxIterate = totalPlayers;
+                minIterate = playerTotal;
+                maxIterate = maxTotal;
             }
             else if (resultComp == EResultComp.GREATER_THAN_OR_EQUAL)
             {
                 symbol = ">=";
                 minIterate = 1;
-                maxIterate = totalItems;
+                maxIterate = playerTotal;
             }
             else if (resultComp == EResultComp.NOT_EQUAL)
             {
                 symbol = "!=";
                 minIterate = 1;
-                maxIterate = totalPlayers;
-                exclude = totalItems;
+                maxIterate = maxTotal;
+                exclude = playerTotal;
             }
 
             for (int i = minIterate; i <= maxIterate; i++)
