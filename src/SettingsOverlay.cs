@@ -46,11 +46,11 @@ public class SettingsOverlay : GameScreen
         if (settings != null)
         {
             sfxVolume.value = settings.AudioSettings.SFXVolume / 100f;
-            int label = (int) (sfxVolume.value * 100);
-            sfxLabel.text = label.ToString();
+            int volume = (int) (sfxVolume.value * 100);
+            sfxLabel.text = volume.ToString();
             musicVolume.value = settings.AudioSettings.MusicVolume / 100f;
-            label = (int)(musicVolume.value * 100);
-            musicLabel.text = label.ToString();
+            volume = (int)(musicVolume.value * 100);
+            musicLabel.text = volume.ToString();
 
             if (!this.isMobile)
             {
@@ -237,14 +237,14 @@ public class SettingsOverlay : GameScreen
 
     private void SetSoundVolume()
     {
-        int label = (int) (sfxVolume.value * 100);
+        int volume = (int) (sfxVolume.value * 100);
         SoundManager.instance.SetVolumeSFX(sfxVolume.value);
-        this.sfxLabel.text = label.ToString();
+        this.sfxLabel.text = volume.ToString();
 
         GameSettings settings = GameSettingsObject.Instance.GameSettings;
         if (settings != null)
         {
-            settings.AudioSettings.SFXVolume = label;
+            settings.AudioSettings.SFXVolume = volume;
         }
 
         GameSettingsObject.Save();
@@ -252,14 +252,14 @@ public class SettingsOverlay : GameScreen
 
     private void SetMusicVolume()
     {
-        int label = (int) (musicVolume.value * 100);
+        int volume = (int) (musicVolume.value * 100);
         SoundManager.instance.SetVolumeMusic(musicVolume.value);
-        this.musicLabel.text = label.ToString();
+        this.musicLabel.text = volume.ToString();
 
         GameSettings settings = GameSettingsObject.Instance.GameSettings;
         if (settings != null)
         {
-            settings.AudioSettings.MusicVolume = label;
+            settings.AudioSettings.MusicVolume = volume;
         }
 
         GameSettingsObject.Save();

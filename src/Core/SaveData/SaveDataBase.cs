@@ -12,12 +12,12 @@ public class SaveDataBase
 
     public virtual SaveDataBase Copy() {
         Type mytype = this.GetType();
-        SaveDataBase cd = (SaveDataBase)Activator.CreateInstance(mytype, true);
+        SaveDataBase copy = (SaveDataBase)Activator.CreateInstance(mytype, true);
         FieldInfo[] fields = mytype.GetFields();
         foreach (var info in fields) {
-            info.SetValue(cd, info.GetValue(this));
+            info.SetValue(copy, info.GetValue(this));
         }
-        return cd;
+        return copy;
     }
 
     public string SaveData(bool newChunk = false) {
@@ -66,7 +66,7 @@ public class SaveDataBase
                 if (fi.FieldType == typeof(float)) {
                     fi.SetValue (this, float.Parse (dList [1]));
                 }
-                if (fi.FieldType == typeof(int) || fi.FieldType == typeof(int)) {
+                if (fi.FieldType == typeof(int)) {
                     fi.SetValue (this, int.Parse (dList [1]));
                 }
             }

@@ -263,7 +263,7 @@ public static class CombatManager
             BufferManager.Add(new MessageCached(LocalisationManager.Text("Game_Roll_Enemy")));
         }
 
-        bool hitEnemy = false;
+        bool enemySurvived = false;
 
         if (target > 13)
         {
@@ -305,7 +305,7 @@ public static class CombatManager
                 BufferManager.Add(new MessageCached(LocalisationManager.Text("Game_Roll_Attack_AutoWin")));
             }
 
-            hitEnemy = EnemyHit(enemy);
+            enemySurvived = EnemyHit(enemy);
         }
         else
         {
@@ -342,7 +342,7 @@ public static class CombatManager
 
                 BufferManager.Add(new MessageCached(LocalisationManager.Text("Game_Roll_Attack_Win")));
 
-                hitEnemy = EnemyHit(enemy);
+                enemySurvived = EnemyHit(enemy);
 
             }
             else if (totalPlayer == totalEnemy)
@@ -405,7 +405,7 @@ public static class CombatManager
             }
         }
 
-        if (enemy.category == ECardCategory.darkness && !hitEnemy)
+        if (enemy.category == ECardCategory.darkness && !enemySurvived)
         {
             if (currentEquipment.name == "Equipment_Fist")
             {
@@ -413,7 +413,7 @@ public static class CombatManager
             }
         }
 
-        if (hitEnemy)
+        if (enemySurvived)
         {
             if (statEnemy == EEnemyStat.Reflex && !rangedEnemy)
             {
@@ -458,7 +458,7 @@ public static class CombatManager
 
         int mod = currentPlayer.GetStatModifier(playerStat) + currentGame.GetModValue(currentEquipment, playerStat, EEquipmentState.active);
         int playerTotal = currentGame.GetStatValue(currentPlayer, playerStat) + mod;
-        int enemyStat2 = currentGame.GetStatValue(enemy, enemyStat);
+        int enemyValue = currentGame.GetStatValue(enemy, enemyStat);
 
         if (currentPlayer.skill == EPlayerSkill.CombatAgility)
         {
@@ -466,19 +466,19 @@ public static class CombatManager
             BufferManager.Add(new MessageCached(LocalisationManager.Text("Player_Skill_CombatAbility_Move")));
         }
 
-        DiceData enemyRoll = new DiceData(2, 6, enemyStat2);
+        DiceData enemyRoll = new DiceData(2, 6, enemyValue);
         BufferManager.Add(new DiceRollCached(enemyRoll.diceRolls, EDiceType.Enemy));
 
         int totalEnemy = enemyRoll.diceResult;
 
-        int rollEnemy = totalEnemy - enemyStat2;
+        int rollEnemy = totalEnemy - enemyValue;
         int target = totalEnemy - playerTotal;
         bool success = false;
 
         CacheManager.Set("statPlayer", EPlayerStat.Reflex.ToString());
         CacheManager.Set("statEnemy", enemyStat.ToString());
         CacheManager.Set("valPlayer", playerTotal.ToString());
-        CacheManager.Set("valEnemy", enemyStat2.ToString());
+        CacheManager.Set("valEnemy", enemyValue.ToString());
         CacheManager.Set("totalEnemy", totalEnemy.ToString());
         CacheManager.Set("rollEnemy", rollEnemy.ToString());
         CacheManager.Set("target", target.ToString());
@@ -555,7 +555,6 @@ public static class CombatManager
         BufferManager.Add(new DiceRollCached(diceroll.diceRolls, EDiceType.Player));
 
         int result = Mathf.Clamp(diceroll.diceResult, 1, 6);
-        int mod1 = diceroll.diceResult - mod;
 
         CacheManager.Set("Equipment", LocalisationManager.Text(currentEquipment.name));
         CacheManager.Set("playerTotal", result.ToString());
@@ -615,7 +614,6 @@ public static class CombatManager
         DiceData diceroll = new DiceData(1, 6, skillMod);
 
         int result = diceroll.diceResult;
-        int mod = diceroll.diceResult - skillMod;
         int target = 6 - skillMod;
 
         CacheManager.Set("target", target.ToString());

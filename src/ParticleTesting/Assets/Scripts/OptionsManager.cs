@@ -33,7 +33,7 @@ public class COptionsManager : MonoBehaviour {
 				{
 					while (sr.Peek() >= 0)
 					{
-						string myString = sr.ReadToEnd();
+						sr.ReadToEnd();
 					}
 				}
 			} else {

@@ -428,9 +428,9 @@ public class Player : SaveDataBase
 	{
 		checkingDamage = true;
 
-		int tmpV = venomDelta;
-		int tmpR = radiationDelta;
-		int tmpW = woundsDelta;
+		int incomingVenom = venomDelta;
+		int incomingRadiation = radiationDelta;
+		int incomingWounds = woundsDelta;
 
 		// Resistance applies after everything else has taken place
 		if (venomDelta < 0 || radiationDelta < 0)
@@ -457,7 +457,7 @@ public class Player : SaveDataBase
 			if (venomDelta > 0) DeltaVenom(venomDelta);
 			if (radiationDelta > 0) DeltaRadiation(radiationDelta);
 			venomDelta = Mathf.Min(venomDelta, 0); radiationDelta = Mathf.Min(radiationDelta, 0); woundsDelta = Mathf.Min(woundsDelta, 0);
-			tmpV = Mathf.Min(tmpV, 0); tmpR = Mathf.Min(tmpR, 0); tmpW = Mathf.Min(tmpW, 0);
+			incomingVenom = Mathf.Min(incomingVenom, 0); incomingRadiation = Mathf.Min(incomingRadiation, 0); incomingWounds = Mathf.Min(incomingWounds, 0);
 		}
 
 		if (venomDelta < 0 || radiationDelta < 0 || woundsDelta < 0)
@@ -473,7 +473,7 @@ public class Player : SaveDataBase
 
 		if (venomDelta < 0 || radiationDelta < 0 || woundsDelta < 0)
 		{
-			BufferManager.Add(new MethodCached(this, "ApplyDamage", new object[]{tmpV, tmpW, tmpR}));
+			BufferManager.Add(new MethodCached(this, "ApplyDamage", new object[]{incomingVenom, incomingWounds, incomingRadiation}));
 		}
 		else
 		{
