@@ -35,7 +35,7 @@ public class EnemyScreen : GameScreen
 				{
                     currentEnemy = null;
 						buttonSelect.isEnabled = false;
-						StartCoroutine(SoSetEnemies());
+						StartCoroutine(CoSetEnemies());
 				}
 		}
 
@@ -44,7 +44,7 @@ public class EnemyScreen : GameScreen
 				enemyList = enemies;
 		}
 		
-		IEnumerator SoSetEnemies()
+		IEnumerator CoSetEnemies()
 		{
 				ClearEnemies();
 				yield return null;

@@ -92,10 +92,10 @@ namespace BravoVel
 		{
 			float percent = (float)amount/target * 100f;
 			double before = GetFloatStat(achievementStatName);
-			double old = before + percent;
-			old = Mathf.Clamp((float)old,0,100);
-			Debug.Log(achievementName + " " + percent + " to " + old + " percent");
-			SetFloatStat(achievementStatName, (float)old);
+			double progress = before + percent;
+			progress = Mathf.Clamp((float)progress,0,100);
+			Debug.Log(achievementName + " " + percent + " to " + progress + " percent");
+			SetFloatStat(achievementStatName, (float)progress);
 			if (!LoggedIn)
 				return;
 
@@ -113,9 +113,9 @@ namespace BravoVel
 			}
 
 			before = Math.Max(before, achievement.percentCompleted);
-			if (achievement.percentCompleted < old)
+			if (achievement.percentCompleted < progress)
 			{
-				achievement.percentCompleted = old;
+				achievement.percentCompleted = progress;
 			} else {
 				SetFloatStat(achievementStatName, (float)achievement.percentCompleted);
 			}
@@ -126,7 +126,7 @@ namespace BravoVel
 			}
 
 			// Report progress
-			Debug.Log("Trying to Increment achievement " + achievementName + " "  + percent + " to " + old + " percent");
+			Debug.Log("Trying to Increment achievement " + achievementName + " "  + percent + " to " + progress + " percent");
 			GooglePlayGames.PlayGamesPlatform.Instance.IncrementAchievement(achievementName, (int)achievement.percentCompleted - (int)before, (bool success) => {
 				// handle success or failure
 				if (success)

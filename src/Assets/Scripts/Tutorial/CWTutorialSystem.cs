@@ -68,9 +68,9 @@ namespace BravoVel
 
 			if(module.Name == "Tutorial")
 			{
-				BravoVel.Tutorial.Button b1 = p.Buttons[0];
-				BravoVel.Tutorial.Button b2 = p.Buttons[1];
-				this.tutorialPopupOverlay.SetUI(b2.Description,module.Name,p.Description,true,b1.Description);
+				BravoVel.Tutorial.Button skipButton = p.Buttons[0];
+				BravoVel.Tutorial.Button okButton = p.Buttons[1];
+				this.tutorialPopupOverlay.SetUI(okButton.Description,module.Name,p.Description,true,skipButton.Description);
 			}else{
 
 				BravoVel.Tutorial.Button button = p.Buttons[0];
@@ -83,7 +83,7 @@ namespace BravoVel
 
 		public override void ResetAndRewind()
 		{
-			if (TutorialState == 1)
+			if (TutorialState == (int)TUTORIAL_STATE.ON)
 			{
 				PlayerPrefs.SetInt(tutorialActivePrefKey, TutorialState);
 				foreach (var c in this.modules)
@@ -187,7 +187,7 @@ namespace BravoVel
 		public static void SuspendActiveTutorial()
 		{
 			var tut = TutorialSystem.Instance as CWTutorialSystem;
-			if (tut == null || tut.TutorialState!=1) return;
+			if (tut == null || tut.TutorialState!=(int)TUTORIAL_STATE.ON) return;
 
 			if (tut.currentModuleName != string.Empty)
 			{
@@ -203,7 +203,7 @@ namespace BravoVel
 		public static void ResumeActiveTutorial()
 		{
 			var tut = TutorialSystem.Instance as CWTutorialSystem;
-			if (tut == null || tut.TutorialState!=1) return;
+			if (tut == null || tut.TutorialState!=(int)TUTORIAL_STATE.ON) return;
 
 			if (tut.currentModuleName != string.Empty)
 			{
@@ -220,7 +220,7 @@ namespace BravoVel
 		public static bool IsAnyModuleShown()
 		{
 			var tut = TutorialSystem.Instance as CWTutorialSystem;
-			if (tut == null || tut.TutorialState != 1)
+			if (tut == null || tut.TutorialState != (int)TUTORIAL_STATE.ON)
 				return false;
 
 			if (tut.currentModuleName != string.Empty)

@@ -68,7 +68,7 @@ namespace BravoVel
 				}
 
 				//Create player prefs , if tutorial not played create it
-				TutorialState = PlayerPrefs.GetInt(tutorialActivePrefKey, -1);
+				TutorialState = PlayerPrefs.GetInt(tutorialActivePrefKey, (int)TUTORIAL_STATE.UNITIALISED);
 				//fetch completion state of all modules 
 				foreach (var c in this.modules)
 				{
@@ -76,9 +76,9 @@ namespace BravoVel
 				}
 
 				//Tutorial is on , start From index 0, and reset completion states of all modules
-				if (TutorialState == -1)
+				if (TutorialState == (int)TUTORIAL_STATE.UNITIALISED)
 				{
-					TutorialState = 1;
+					TutorialState = (int)TUTORIAL_STATE.ON;
 					PlayerPrefs.SetInt(tutorialActivePrefKey, TutorialState);
 					foreach (var c in this.modules)
 					{
@@ -88,11 +88,11 @@ namespace BravoVel
 					}
 				}
 				//Tutorial is off , ensure all modules complete
-				else if (TutorialState == 0)
+				else if (TutorialState == (int)TUTORIAL_STATE.OFF)
 				{
 					foreach (var c in this.modules)
 					{
-						PlayerPrefs.SetInt(c.Value.Name, (int)1);
+						PlayerPrefs.SetInt(c.Value.Name, 1);
 						
 					}
 				}
@@ -117,7 +117,7 @@ namespace BravoVel
 			//TroubleShoot value above may be false , reset by debugging here , as well as modules
 			if (DevelopmentMode)
 			{
-				TutorialState = 1;
+				TutorialState = (int)TUTORIAL_STATE.ON;
 				PlayerPrefs.SetInt(tutorialActivePrefKey, TutorialState);
 				foreach (var c in this.modules)
 				{
@@ -134,7 +134,7 @@ namespace BravoVel
 		public static void CheckModule(System.Func<bool> withCondition, string moduleName)
 		{
 			var tutorialSystem = TutorialSystem.Instance;
-			if (tutorialSystem == null || tutorialSystem.TutorialState!=1)
+			if (tutorialSystem == null || tutorialSystem.TutorialState!=(int)TUTORIAL_STATE.ON)
 				return;
 
 			Module currentModule;
@@ -159,8 +159,7 @@ namespace BravoVel
 				return;
 			}
 
-			var result = withCondition();
-			if (result)
+			if (withCondition())
 			{
 				tutorialSystem.OnModuleUpdate(currentModule);
 			}
@@ -193,13 +192,13 @@ namespace BravoVel
 		{
 			var tutorialSystem = TutorialSystem.Instance;
 
-			if (tutorialSystem == null ||tutorialSystem.TutorialState != 1) return;
+			if (tutorialSystem == null ||tutorialSystem.TutorialState != (int)TUTORIAL_STATE.ON) return;
 			//Disable tutorial completely
-			tutorialSystem.TutorialState = 0;//Off
+			tutorialSystem.TutorialState = (int)TUTORIAL_STATE.OFF;
 			PlayerPrefs.SetInt(tutorialActivePrefKey,tutorialSystem.TutorialState);
 			foreach (var c in tutorialSystem.modules)
 			{
-				PlayerPrefs.SetInt(c.Value.Name, (int)1);
+				PlayerPrefs.SetInt(c.Value.Name, 1);
 				c.Value.Complete = 1;
 			}
 			if (!string.IsNullOrEmpty(tutorialSystem.currentModuleName))
@@ -219,14 +218,14 @@ namespace BravoVel
 		{
 			var tutorialSystem = TutorialSystem.Instance;
 
-			if (tutorialSystem == null || tutorialSystem.TutorialState!=0)
+			if (tutorialSystem == null || tutorialSystem.TutorialState!=(int)TUTORIAL_STATE.OFF)
 				return;
 			//Enable tutorial completely
-			tutorialSystem.TutorialState = 1;//On
+			tutorialSystem.TutorialState = (int)TUTORIAL_STATE.ON;
 			PlayerPrefs.SetInt(tutorialActivePrefKey, tutorialSystem.TutorialState);
 			foreach (var c in tutorialSystem.modules)
 			{
-				PlayerPrefs.SetInt(c.Value.Name, (int)0);
+				PlayerPrefs.SetInt(c.Value.Name, 0);
 				c.Value.Complete = 0;
 			}
 			tutorialSystem.currentModuleName = string.Empty;
@@ -259,7 +258,7 @@ namespace BravoVel
 		public static bool IsModuleActive(string moduleName)
 		{
 			var tutorialSystem = TutorialSystem.Instance;
-			if(tutorialSystem==null||tutorialSystem.TutorialState != 1)
+			if(tutorialSystem==null||tutorialSystem.TutorialState != (int)TUTORIAL_STATE.ON)
 				return false;
 
 			if (tutorialSystem.currentModuleName == moduleName)

@@ -86,7 +86,7 @@ public class HudScreen : GameScreen
 		if(b)
 		{
 			oldBlessings = -1;
-			i = 0;
+			blessingIndex = 0;
 
 			if(!stanceRanged)
 				stanceAnimator.SetTrigger("ForceMelee");
@@ -314,7 +314,7 @@ public class HudScreen : GameScreen
 		int hours = Mathf.FloorToInt(ticks/2);
 		int mins = (ticks%2)*30;
 
-		if(ticks > 60)
+		if(ticks > Main.instance.sunsetTime)
 		{
 			if(timeLabel.text != hours.ToString("00") + ":" + mins.ToString("00"))
 				sunAnim.Play(0);
@@ -342,11 +342,11 @@ public class HudScreen : GameScreen
 	}
 
 	int oldBlessings = -1;
-	int i = 0;
+	int blessingIndex = 0;
 
 	IEnumerator CoCycleBlessings()
 	{
-		i = -1;
+		blessingIndex = -1;
 
 		while(true)
 		{
@@ -358,17 +358,17 @@ public class HudScreen : GameScreen
 			}
 			else
 			{
-				i++;
-				if(i>=currentBlessings.Count)
-					i=-1;
+				blessingIndex++;
+				if(blessingIndex>=currentBlessings.Count)
+					blessingIndex=-1;
 
-				if(i == -1)
+				if(blessingIndex == -1)
 				{
 					SetBlessing(null);
 				}
 				else
 				{
-					SetBlessing(currentBlessings[i]);
+					SetBlessing(currentBlessings[blessingIndex]);
 				}
 			}
 

@@ -71,8 +71,8 @@ public class CharSlotSubScreen : GameSubScreen
 		}
 		else
 		{
-			GameObject prefab = UnityEngine.Object.Instantiate(equipmentObjectPrefab.gameObject) as GameObject;
-			newEquipment = prefab.GetComponent<EquipmentObjectLarge>();
+			GameObject clone = UnityEngine.Object.Instantiate(equipmentObjectPrefab.gameObject) as GameObject;
+			newEquipment = clone.GetComponent<EquipmentObjectLarge>();
 
 			equipmentSectionMap[category].AddEquipment(newEquipment);
 		}
@@ -98,9 +98,9 @@ public class CharSlotSubScreen : GameSubScreen
 
 	public void ClearEquipment()
 	{
-		foreach(AddInventorySection table in equipmentSectionTables)
+		foreach(AddInventorySection section in equipmentSectionTables)
 		{
-			table.ClearEquipment();
+			section.ClearEquipment();
 		}
 	}
 

@@ -171,8 +171,7 @@ public class CharacterCreatorScreen : GameScreen, BravoVel.ITutorial
 		
 		creationAuto.SetTag(Game.current.gameDifficulty == EDifficultyLevel.Classic ? "Menu_Character_Equipment_Classic" : "Menu_Character_Equipment_Text", true);
 		equipPointsObject.SetActive(true);
-		bool buttonState = true;
-		startButton.gameObject.SetActive(buttonState);
+		startButton.gameObject.SetActive(true);
 	}
 
 	private void StartGameClicked()
