@@ -40,9 +40,7 @@ public class GameEventOverlay : GameScreen
 
 		this.tutorialModule = tutorial;
 
-		Texture t = Resources.Load (texpath) as Texture;
-
-		texture.mainTexture = t;
+		texture.mainTexture = Resources.Load (texpath) as Texture;
 	}
 
 	public void SetOverlaySprite (string title, string text, string spritename, string tutorial = null)

@@ -22,8 +22,7 @@ public static class ExtensionMethods {
 	}
 
 	public static Vector3 Rounded(this Vector3 vector) {
-		vector = new Vector3(Mathf.Round(vector.x), Mathf.Round(vector.y), Mathf.Round(vector.z));
-		return vector;
+		return new Vector3(Mathf.Round(vector.x), Mathf.Round(vector.y), Mathf.Round(vector.z));
     }
         
 }

@@ -34,11 +34,9 @@ public class CardMulti : MonoBehaviour {
 		if (t != null) {
 			texture.mainTexture = t;
 		} else {
-			Texture temp = Resources.Load ("MissingTexture") as Texture;
-			texture.mainTexture = temp;
+			texture.mainTexture = Resources.Load ("MissingTexture") as Texture;
 		}
 		
-		bool isEnemy = card is Enemy;
 		bool isBoss = card.category == ECardCategory.guardian || card.category == ECardCategory.darkness;
 		enemyObject.SetActive (!isBoss);
 		bossObject.SetActive (isBoss);

@@ -61,7 +61,6 @@ public class ConfirmOverlay : GameScreen {
 		UIManager.instance.ShowOverlay (this);
 	}
 	
-	// New methods ---
 	public void SetCallbacks (Action cbAccept, Action cbCancel) {
 		onClickAccept = cbAccept;
 		onClickCancel = cbCancel;

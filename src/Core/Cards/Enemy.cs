@@ -133,7 +133,7 @@ public class Enemy : CardBase
 		}
 	}
 
-	public bool GetType (EEnemyType type) {
+	public bool HasType (EEnemyType type) {
 		if(types==null) {
 			return false;
 		}

@@ -108,10 +108,10 @@ public class Equipment : Base
     }
 
     public static List<PlayerEquipment> ConvertToPlayerEquipment(List<Equipment> eq) {
-        List<PlayerEquipment> equipment = new List<PlayerEquipment>();
+        List<PlayerEquipment> playerEquipment = new List<PlayerEquipment>();
         foreach (Equipment e in eq) {
-            equipment.Add(new PlayerEquipment(e));
+            playerEquipment.Add(new PlayerEquipment(e));
         }
-        return equipment;
+        return playerEquipment;
     }
 }

@@ -135,20 +135,20 @@ public class PlayerEquipment : SaveDataBase
         equipmentData = eq;
     }
 
-	private void SetModifier(EPlayerStat mod, EEquipmentState state, int value) {
-        Debug.Log("Set Mod " + mod.ToString() + " " + value);
+	private void SetModifier(EPlayerStat stat, EEquipmentState state, int value) {
+        Debug.Log("Set Mod " + stat.ToString() + " " + value);
 
-        CacheManager.Set(mod.ToString(), value.ToString());
+        CacheManager.Set(stat.ToString(), value.ToString());
 
-        if (statModifiers.Exists(m => m.name == mod && m.state == state)) {
-            statModifiers.Find(m => m.name == mod && m.state == state).value = value;
+        if (statModifiers.Exists(m => m.name == stat && m.state == state)) {
+            statModifiers.Find(m => m.name == stat && m.state == state).value = value;
         } else {
-            statModifiers.Add(new StatModifier(mod,state,value));
+            statModifiers.Add(new StatModifier(stat,state,value));
         }
     }
 
-    private int GetModifier(EPlayerStat mod, EEquipmentState state) {
-        return statModifiers.Exists(m => m.name == mod && m.state == state) ? statModifiers.Find(m => m.name == mod && m.state == state).value : 0;
+    private int GetModifier(EPlayerStat stat, EEquipmentState state) {
+        return statModifiers.Exists(m => m.name == stat && m.state == state) ? statModifiers.Find(m => m.name == stat && m.state == state).value : 0;
     }
 
     public void ApplyUpgrade(PlayerEquipment upgradeItem) {

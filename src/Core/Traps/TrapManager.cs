@@ -41,10 +41,7 @@ public static class TrapManager
 
             BufferManager.Add(new DiceRollCached(dice.diceRolls, EDiceType.Player, null));
 
-            int roll = dice.diceResult;
-
-
-            CacheManager.Set("roll", (roll).ToString());
+            CacheManager.Set("roll", dice.diceResult.ToString());
             //if successful avoid trap
             if (dice.diceResult < difficulty) {
                 currentTrap = null;

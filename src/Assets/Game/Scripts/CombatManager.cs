@@ -212,7 +212,7 @@ public static class CombatManager
         Debug.Log("Start Ranged");
 
         currentEquipment = pe;
-        StartAttack(currentEnemy, EPlayerStat.Marksmanship, currentEnemy.GetType(EEnemyType.Ranged) ? EEnemyStat.Power : EEnemyStat.Reflex, false);
+        StartAttack(currentEnemy, EPlayerStat.Marksmanship, currentEnemy.HasType(EEnemyType.Ranged) ? EEnemyStat.Power : EEnemyStat.Reflex, false);
     }
 
     public static void StartAttack(Enemy enemy, EPlayerStat statPlayer, EEnemyStat statEnemy, bool isSpread)
@@ -226,7 +226,7 @@ public static class CombatManager
             currentGame.EvaluateEquipment(PE, EEquipmentState.passive, EEquipmentType.all, useage, enemy);
         }
 
-        bool rangedEnemy = enemy.GetType(EEnemyType.Ranged);
+        bool rangedEnemy = enemy.HasType(EEnemyType.Ranged);
         bool playerMelle = currentPosition == EEnemyPosition.Melee;
 
         int mod = currentPlayer.GetStatModifier(statPlayer) + currentGame.GetModValue(currentEquipment, statPlayer, EEquipmentState.active);
@@ -454,7 +454,7 @@ public static class CombatManager
         EEnemyStat enemyStat = EEnemyStat.Power;
         EPlayerStat playerStat = EPlayerStat.Reflex;
 
-        bool rangedEnemy = enemy.GetType(EEnemyType.Ranged);
+        bool rangedEnemy = enemy.HasType(EEnemyType.Ranged);
 
         int mod = currentPlayer.GetStatModifier(playerStat) + currentGame.GetModValue(currentEquipment, playerStat, EEquipmentState.active);
         int playerTotal = currentGame.GetStatValue(currentPlayer, playerStat) + mod;
@@ -629,7 +629,7 @@ public static class CombatManager
         }
         else
         {
-            if (currentPosition == EEnemyPosition.Ranged && !currentEnemy.GetType(EEnemyType.Ranged))
+            if (currentPosition == EEnemyPosition.Ranged && !currentEnemy.HasType(EEnemyType.Ranged))
             {
                 BufferManager.Add(new MessageCached(LocalisationManager.Text("Game_Action_Escape_Fail_Move")));
                 EvaluatePosition(EEnemyPosition.Melee);

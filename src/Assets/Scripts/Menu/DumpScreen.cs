@@ -165,8 +165,8 @@ public class DumpScreen : GameScreen
 
 	private void SetUnusedDumpActive(int points)
 	{
-		List<EquipmentObjectLarge> dumpEquipment = dumpInvSubScreen.GetEquipmentObjects();
-		foreach (EquipmentObjectLarge e in dumpEquipment)
+		List<EquipmentObjectLarge> dumpObjects = dumpInvSubScreen.GetEquipmentObjects();
+		foreach (EquipmentObjectLarge e in dumpObjects)
 		{
 			e.SetButtonState(points >= e.equipment.cost);
 		}

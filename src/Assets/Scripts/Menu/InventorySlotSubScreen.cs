@@ -179,13 +179,13 @@ public class InventorySlotSubScreen : GameSubScreen
 
 	public List<EquipmentObjectLarge> GetEquipmentObjects()
 	{
-		List<EquipmentObjectLarge> equipment = new List<EquipmentObjectLarge>();
+		List<EquipmentObjectLarge> objects = new List<EquipmentObjectLarge>();
 		foreach (EquipmentSection section in equipmentSectionObjects.Values)
 		{
-			equipment.AddRange(section.GetEquipmentObjects());
+			objects.AddRange(section.GetEquipmentObjects());
 		}
 
-		return equipment;
+		return objects;
 	}
 
 	public static int GetCategoryPosition(EEquipmentCategory category)

@@ -65,10 +65,10 @@ public class InventorySubScreen : GameSubScreen
 		titleAuto.SetTag(titleTag, true);
 	}
 
-	public void SetEquipment(List<PlayerEquipment> e, bool h)
+	public void SetEquipment(List<PlayerEquipment> equipmentList, bool hidden)
 	{
-		equipment = e;
-		isHidden = h;
+		equipment = equipmentList;
+		isHidden = hidden;
 
 		Debug.Log(gameObject.activeInHierarchy);
 

@@ -7,7 +7,7 @@ public class UILabelAutoTranslate : MonoBehaviour
 	public UILabel label;
 
 	private string language;
-	private string tag;
+	private string localisationTag;
 	private List<ParamPair> tagParams = new List<ParamPair>();
 
 	private void OnEnable()
@@ -28,7 +28,7 @@ public class UILabelAutoTranslate : MonoBehaviour
 	public void SetTag(string newTag, bool doAutoTranslate = true)
 	{
 		ClearParams();
-		tag = newTag;
+		localisationTag = newTag;
 		if (doAutoTranslate)
 		{
 			AutoTranslate(true);
@@ -41,8 +41,7 @@ public class UILabelAutoTranslate : MonoBehaviour
 		{
 			return;
 		}
-		ParamPair pair = new ParamPair(textParam, textReplacement, autoTranslate);
-		tagParams.Add(pair);
+		tagParams.Add(new ParamPair(textParam, textReplacement, autoTranslate));
 	}
 
 	public void ClearParams()
@@ -56,28 +55,27 @@ public class UILabelAutoTranslate : MonoBehaviour
 		{
 			return;
 		}
-		if (string.IsNullOrEmpty(tag))
+		if (string.IsNullOrEmpty(localisationTag))
 		{
-			tag = label.text;
+			localisationTag = label.text;
 		}
 		if (force || language != LocalisationManager.languageSymbol)
 		{
 			language = LocalisationManager.languageSymbol;
-			string result = LocalisationManager.Text(tag);
+			string result = LocalisationManager.Text(localisationTag);
 			foreach (ParamPair pair in tagParams)
 			{
-				int num = result.IndexOf(pair.tag);
-				if (num >= 0)
+				int index = result.IndexOf(pair.tag);
+				if (index >= 0)
 				{
-					int length = pair.tag.Length;
-					result = result.Remove(num, length);
+					result = result.Remove(index, pair.tag.Length);
 					string toInsert = pair.replacement;
 
 					if (pair.autoTranslate)
 					{
 						toInsert = LocalisationManager.Text(toInsert);
 					}
-					result = result.Insert(num, toInsert);
+					result = result.Insert(index, toInsert);
 				}
 			}
 			label.text = result;

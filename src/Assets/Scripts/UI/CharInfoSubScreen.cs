@@ -38,7 +38,6 @@ public class CharInfoSubScreen : InfoSubScreen
 		}
 
 		equipment = pe;
-		Equipment eq = equipment.equipmentData;
 
 		descriptionAuto.SetTag("UI_Classic_Equipment_Description");
 		itemName.SetTag("UI_" + pe.category.ToString());
