@@ -9,7 +9,7 @@ using UnityEngine;
 // A player's commands: each runs, then the player loop runs on; `show` prints what the player sees.
 public static class Commands
 {
-	public static float frameSeconds = 1f;
+	public static float secondsPerCommand = 1f;
 	public static List<GameObject> roots = new List<GameObject>();
 	public static bool quit;
 	// The faces the dice showed since the player's last action.
@@ -33,13 +33,13 @@ public static class Commands
 		string arg = words.Length > 1 ? words[1].Trim() : "";
 		try
 		{
-			float frames = frameSeconds;
+			float seconds = secondsPerCommand;
 			switch (words[0].StartsWith("#") ? "" : words[0])
 			{
-				case "": frames = 0f; break;
-				case "show": Show(output); frames = 0f; break;
-				case "wait": frames = float.Parse(arg, CultureInfo.InvariantCulture); break;
-				case "quit": quit = true; frames = 0f; break;
+				case "": seconds = 0f; break;
+				case "show": Show(output); seconds = 0f; break;
+				case "wait": seconds = float.Parse(arg, CultureInfo.InvariantCulture); break;
+				case "quit": quit = true; seconds = 0f; break;
 				case "click": Target<UIButton>(arg, b => b.isEnabled, "disabled").Click(); break;
 				case "toggle": Target<UIToggle>(arg, t => t.enabled, "disabled").Click(); break;
 				case "slide":
@@ -62,9 +62,9 @@ public static class Commands
 				case "key": Input.TapKey(arg.Length == 1 && char.IsDigit(arg[0]) ? KeyCode.Alpha0 + (arg[0] - '0') : (KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
 				default: throw new ArgumentException("unknown command '" + words[0] + "' (show, click, toggle, slide, pick, tap, key, wait, quit)");
 			}
-			if (frames > 0f && words[0] != "wait")
+			if (seconds > 0f && words[0] != "wait")
 				seen.Clear();
-			for (float t = 0f; t < frames - 1e-5f; t += PlayerLoop.frameTime)
+			for (float t = 0f; t < seconds - 1e-5f; t += PlayerLoop.frameTime)
 			{
 				PlayerLoop.RunFrame();
 				Dice[] dice = CDiceManager.instance.diceRoller.dice;

@@ -305,15 +305,15 @@ public class PlayTests : GameTest
 	public void ItemsAndBlessingsAreUsedInPlay()
 	{
 		Begin(1);
-		PlayerEquipment kit = Give("Equipment_Medikit"), time = Game.allBlessings.Find(b => b.name == "Blessing_Time");
-		Player.AddEquipment(time);
+		PlayerEquipment kit = Give("Equipment_Medikit"), timeBlessing = Game.allBlessings.Find(b => b.name == "Blessing_Time");
+		Player.AddEquipment(timeBlessing);
 		Player.wounds -= 4;
 		int wounds = Player.wounds;
 		Act("Wait");
 		Act("Blessing");
 		Pick("Blessing_Time");
 		Assert.Contains("timeLabel: 61:30", Show());
-		Assert.Equal(0, time.uses);
+		Assert.Equal(0, timeBlessing.uses);
 		Act("Item");
 		Pick("Equipment_Medikit");
 		Assert.Equal(1, kit.uses);

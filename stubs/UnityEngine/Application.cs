@@ -24,10 +24,9 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static string version = "1.0";
 
-		// Set by Quit; the host ends the run through onQuit.
+		// Set by Quit; the host ends the run when it reads it.
 		public static bool quitRequested;
-		public static event Action onQuit;
-		public static void Quit() { quitRequested = true; onQuit?.Invoke(); }
+		public static void Quit() { quitRequested = true; }
 
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 

@@ -5,10 +5,8 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		// Set false to silence Log and LogWarning (errors are always printed).
-		public static bool enabled = true;
-		public static void Log(object message, Object context = null) { if (enabled) Console.Error.WriteLine(message); }
-		public static void LogWarning(object message, Object context = null) { if (enabled) Console.Error.WriteLine("Warning: " + message); }
+		public static void Log(object message, Object context = null) { Console.Error.WriteLine(message); }
+		public static void LogWarning(object message, Object context = null) { Console.Error.WriteLine("Warning: " + message); }
 		public static void LogError(object message, Object context = null) { Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception, Object context = null) { Console.Error.WriteLine("Exception: " + exception); }
 	}
